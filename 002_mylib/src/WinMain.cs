@@ -1,0 +1,420 @@
+using System;
+using System.IO;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Drawing.Drawing2D;
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D;
+
+namespace mylib
+{
+	/// <summary>
+	/// Main window: owns the Direct3D device, the timer-driven game loop and keyboard/joypad input,
+	/// and hands frames to EnvManager.
+	/// </summary>
+	internal class WinMain : Form
+	{
+		private GamePad gamePad;
+		private EnvManager env;
+		private System.Windows.Forms.Timer gameTimer;
+
+		/// <summary>
+		/// Kept static so the constructor, which runs after Main stores the arguments, can read
+		/// them.
+		/// </summary>
+		static string[] argv;
+
+		/// <summary>
+		/// アプリケーションのメイン エントリ ポイントです。
+		/// </summary>
+		public static void Main(string[] args)
+		{
+			argv = args;
+			Console.WriteLine("Maryo World!");
+			WinMain win = new WinMain();
+			win.Text="\"SUPER MARYO WORLD\" - .NET Framework";
+			Application.Run(win);
+		}
+		
+		/// <summary>
+		/// Starts true so timer, blur and device events do nothing until the constructor has
+		/// finished setting up.
+		/// </summary>
+		bool cpuLock=true;
+		string codeBase = AppDomain.CurrentDomain.BaseDirectory; 
+		string webCodeBase = "http://www.gamedata.example/users/player/";
+		bool isDisposing = false;
+		bool isDisposed  = false;
+
+		private JoyPad joyPad = null;
+
+		Graphics formGraphics;
+		EventHandler onLost=null;
+		EventHandler onReset=null;
+		Device device=null;
+		bool fullscreen=false;
+		bool lostflag=false;
+
+		public WinMain()
+		{
+			ClientSize=new Size(400, 300);
+			ClientSize=new Size(640, 480);
+
+			// Any command-line argument starts the game full screen. The device is created before
+			// initEnv because EnvManager receives it.
+			initMDX(argv.Length>0);
+
+			try{
+				// The local-file and joypad checks run only when the base directory is not itself
+				// a web address.
+				if(codeBase.IndexOf("http://")<0) {
+					// The relative path is resolved against the current working directory, not
+					// codeBase.
+					if(!System.IO.File.Exists("stage0.txt")) {
+						Console.WriteLine("データファイルが見つからないため、Webから読み込みます");
+						codeBase = webCodeBase;
+					}
+					joyPad = new DXJoyPad(this);
+					Console.WriteLine("Joypad=" + joyPad.Enabled);
+				}
+			}catch(FileNotFoundException ex) {
+				Console.WriteLine("WinMain:FileNotFoundException"+ex);
+			}catch(Exception ex) {
+				Console.WriteLine("WinMain:Exception"+ex);
+			}
+
+			formGraphics = CreateGraphics();
+			formGraphics.SmoothingMode     = SmoothingMode.None;
+			formGraphics.InterpolationMode = InterpolationMode.NearestNeighbor;
+
+			SetStyle(ControlStyles.AllPaintingInWmPaint|
+					ControlStyles.DoubleBuffer|
+					ControlStyles.UserPaint, true);
+
+			// gamePad is still null here; initEnv replaces it with the pad owned by the
+			// environment.
+			initEnv(gamePad);
+			env.Start();
+
+			gameTimer = new System.Windows.Forms.Timer();
+			gameTimer.Tick += new EventHandler(GameTimerEvent);
+			// A 30 ms tick gives roughly 33 frames per second. Windows Forms timers tick on the UI
+			// thread, so they never overlap key handlers.
+			gameTimer.Interval = 30;
+			gameTimer.Start();
+
+			GotFocus += new EventHandler(OnFocus);
+			LostFocus += new EventHandler(OnBlur);
+
+			// Releasing the lock last lets the first tick run a complete frame.
+			cpuLock=false;
+		}
+
+		void initEnv(GamePad gp)
+		{
+			// The height is derived from the width at 4:3, so a 640-wide client gives 480.
+			env = new EnvManager(codeBase, ClientRectangle.Width, ClientRectangle.Width*3/4, device);
+
+			gamePad = env.GetGamePad();
+			env.SetVirtualScreenSize(512, 448);
+			// Font sizes scale with screen height. For example, 480/18 gives 26 with integer
+			// division.
+			env.SetGameFont(new Font("Impact", (float)(env.ScreenHeight/18), FontStyle.Bold)   ,Color.White);
+			env.SetScoreFont(new Font("ＭＳ ゴシック", (float)(env.ScreenHeight/30), FontStyle.Bold), Color.White);
+			env.SetInfoFont(new Font("ＭＳ 明朝",    (float)(env.ScreenHeight/12), FontStyle.Bold), Color.White);
+			Player player = env.GetPlayerObject();
+			player.PlayerDamage += new PlayerDamageHandler(OnPlayerDamage);
+		}
+
+		void action()
+		{
+			// Re-entrancy guard: a frame is skipped while another frame, device loss or disposal
+			// holds the lock.
+			if(cpuLock) return;
+			cpuLock = true;
+
+			joyCheck();
+
+			// Order matters: objects move first, then the view scrolls to the new positions, then
+			// the frame is drawn.
+			env.Action();
+			env.Scroll();
+			env.Draw();
+
+			cpuLock = false;
+		}
+
+		void joyCheck() {
+			if(joyPad==null) return;
+			// Joypad values overwrite the keyboard state every frame while the pad is enabled.
+			if(joyPad.Enabled) {
+				joyPad.GetData();
+				gamePad.ButtonA = joyPad.ButtonA;
+				gamePad.ButtonB = joyPad.ButtonB;
+
+				gamePad.X = joyPad.X;
+				gamePad.Y = joyPad.Y;
+			}
+		}
+
+		void OnPlayerDamage(int damage, MCharacter m) {
+			env.DBGn("damage!");
+		}
+
+		void draw(Graphics g) {
+			if(cpuLock) return;
+			int w = ClientRectangle.Width;
+			int h = ClientRectangle.Height;
+			// The scene keeps its aspect ratio. Whichever axis scales less sets both sizes, and
+			// the leftover space is split evenly as a border.
+			double wr = w/env.VirtualWidth;
+			double hr = h/env.VirtualHeight;
+			if(wr<hr) {
+				h = (int) Math.Round(wr*env.VirtualHeight);
+			} else {
+				w = (int) Math.Round(hr*env.VirtualWidth);
+			}
+			int left = (ClientRectangle.Width-w)/2;
+			int top = (ClientRectangle.Height-h)/2;
+
+			env.BufferToScreen(g, left,top, w, h);
+		}
+
+		void GameTimerEvent(Object obj, EventArgs e) {
+			// Ticks may still arrive after the device has been disposed; they are ignored.
+			if(device.Disposed) {
+				return;
+			}
+			device.ShowCursor(!fullscreen);
+			if(fullscreen) {
+				Cursor.Hide();
+			} else {
+				Cursor.Show();
+			}
+			action();
+			draw(formGraphics);
+		}
+
+		/// <summary>
+		/// Left empty so Windows Forms paints nothing over the frames the timer draws.
+		/// </summary>
+		protected override void OnPaint(PaintEventArgs e) {
+		}
+
+		protected void OnFocus(object o, EventArgs e) {
+			Console.WriteLine("get focus");
+			// The device is rebuilt only after a loss, in the same mode as before. The flag stays
+			// set if rebuilding fails, so the next focus retries.
+			if(lostflag && initMDX(fullscreen)) {
+				lostflag = false;
+			}
+		}
+
+		protected void OnBlur(object o, EventArgs e) {
+			Console.WriteLine("lost focus");
+			// Focus can be lost during startup, before env exists, while cpuLock is still set.
+			if(cpuLock) return;
+			env.Pause(true);
+		}
+
+		protected override void OnResize(EventArgs e) {
+			// A Graphics object from CreateGraphics is tied to the old client size, so it is
+			// recreated with the same pixel-exact settings.
+			if(formGraphics!=null) formGraphics.Dispose();
+			formGraphics = CreateGraphics();
+			formGraphics.SmoothingMode     = SmoothingMode.None;
+			formGraphics.InterpolationMode = InterpolationMode.NearestNeighbor;
+			formGraphics.Clear(BackColor);
+		}
+
+		protected override void OnKeyDown(KeyEventArgs e)
+		{
+			// Only the low byte of the key value is used, so modifier bits are dropped. Presses
+			// only set the state; releases clear it in OnKeyUp.
+			int key = e.KeyValue%256;
+			switch(key){
+				case  88: gamePad.ButtonA = 1; break;
+				case  90: gamePad.ButtonB = 1; break;
+				case  67: gamePad.ButtonB = 1; break;
+				case  16: gamePad.ButtonA = 1; break;
+				case  17: gamePad.ButtonB = 1; break;
+				case  32: gamePad.ButtonA = 1; break;
+				case  37: gamePad.X = -1;      break;
+				case  39: gamePad.X =  1;      break;
+				case  38: gamePad.Y = -1;      break;
+				case  40: gamePad.Y =  1;      break;
+			}
+		}
+
+		protected override void OnKeyUp(KeyEventArgs e)
+		{
+			int key = e.KeyValue%256;
+			switch(key){
+				case  88: gamePad.ButtonA = 0; break;
+				case  90: gamePad.ButtonB = 0; break;
+				case  67: gamePad.ButtonB = 0; break;
+				// Toggles full screen on release, so a held key does not toggle repeatedly.
+				case  13: initMDX(!fullscreen); break;
+				case  16: gamePad.ButtonA = 0; break;
+				case  17: gamePad.ButtonB = 0; break;
+				case  27: env.Pause(); env.DBGn("Pause!"); break;
+				case  32: gamePad.ButtonA = 0; break;
+				case  37: gamePad.X = 0;       break;
+				case  39: gamePad.X = 0;       break;
+				case  38: gamePad.Y = 0;       break;
+				case  40: gamePad.Y = 0;       break;
+				case  77: {
+					Graphics g = env.GetGraphics();
+					// Cycles the scaling filter. A mode outside these four is left unchanged.
+					switch(g.InterpolationMode) {
+						case InterpolationMode.Bilinear: g.InterpolationMode = InterpolationMode.NearestNeighbor; break;
+						case InterpolationMode.NearestNeighbor:  g.InterpolationMode = InterpolationMode.Bicubic; break;
+						case InterpolationMode.Bicubic:  g.InterpolationMode = InterpolationMode.HighQualityBicubic; break;
+						case InterpolationMode.HighQualityBicubic:  g.InterpolationMode = InterpolationMode.Bilinear; break;
+					}
+					env.CenterMessage(""+g.InterpolationMode, 100,100).YMove = -1;
+					}
+					break;
+				// The test actions that change the stage or damage the player run only when
+				// env.Mode is 0.
+				case  46: if(env.Mode!=0) break;
+						MCharacter p2 = env.GetPlayerObject();
+						p2.Damage(null);
+						break;
+				case  80:
+						MCharacter p = env.GetPlayerObject();
+						env.DBGn(" Player x="+p.X+" y="+p.Y);
+						break;
+				case  76:
+						MCharacter p3 = env.GetPlayerObject();
+						if(env.Mode!=0) break;
+						// Writes block 0x7f at the player's position and one block to the right.
+						env.SetXYPointObject(p3.X,p3.Y, 0x7f);
+						env.SetXYPointObject(p3.X+env.BlockWidth,p3.Y, 0x7f);
+						break;
+				case  79:
+						Player p4 = env.GetPlayerObject();
+						p4.Axe();
+						break;
+				case  73:
+						MCharacter p5 = env.GetPlayerObject();
+						p5.GetItem(3);
+						break;
+				case  85:
+						MCharacter p6 = env.GetPlayerObject();
+						p6.GetItem(5);
+						break;
+				case  70:
+						Player p7 = (Player)env.GetPlayerObject();
+						p7.ActionMode = ActionMode.Fly;
+						env.CreateMessage("I can fly!", p7.X+p7.Width, p7.Y);
+						break;
+				case  82:
+						Player p8 = (Player)env.GetPlayerObject();
+						p8.ActionMode = ActionMode.Run;
+						break;
+				case  84:
+						env.Mozaic = 50;
+						break;
+			}
+		}
+
+		//Direct3D******************************************
+		protected override void Dispose( bool disposing )
+		{
+			// The flags are set first so device-lost and reset events raised while disposing
+			// return immediately.
+			isDisposing = true;
+			cpuLock = true;
+			// Guards against a second Dispose call releasing the timer, environment and device
+			// twice.
+			if(!isDisposed) {
+				gameTimer.Stop();
+				env.Dispose();
+				if(device!=null) device.Dispose();
+			}
+			base.Dispose (disposing);
+			isDisposed = true;
+		}
+
+		bool initMDX(bool f) {
+			fullscreen = f;
+			this.Text="\"SUPER MARYO WORLD\" - .NET Framework + Managed DirectX";
+			PresentParameters d3dpp = new PresentParameters();
+			d3dpp.SwapEffect      = SwapEffect.Discard;
+			d3dpp.BackBufferCount = 1;
+
+			// Both modes use a fixed 640x480 back buffer. Full screen also uses a fixed 16-bit
+			// format; windowed mode follows the desktop format.
+			ClientSize=new Size(640, 480);
+			if(fullscreen) {
+				FormBorderStyle       = FormBorderStyle.None;
+				d3dpp.Windowed        = false;
+				d3dpp.BackBufferFormat = Format.R5G6B5;
+				d3dpp.BackBufferWidth  = 640;
+				d3dpp.BackBufferHeight = 480;
+				TopMost=true;
+			}else{
+				d3dpp.Windowed          = true;
+				d3dpp.BackBufferWidth   = 640;
+				d3dpp.BackBufferHeight  = 480;
+				d3dpp.BackBufferFormat  = Format.Unknown;
+				TopMost=false;
+			}
+
+			// The handlers are created once so repeated calls do not attach duplicates.
+			if(onLost==null) {
+			    onLost = new EventHandler(onLostDevice);
+			}
+			if(onReset==null) {
+			    onReset = new EventHandler(onResetDevice);
+			}
+
+			try {
+				if(device == null) {
+					Console.WriteLine("Create Direct3D.Device");
+					device = new Device(0, DeviceType.Hardware, this, CreateFlags.SoftwareVertexProcessing, d3dpp);
+					device.DeviceLost  += onLost;
+					device.DeviceReset += onReset;
+				}else{
+					// Resetting the existing device keeps it in place. The environment must then
+					// rebuild its device resources.
+					device.Reset(new PresentParameters[]{d3dpp});
+					if(env!=null) env.ResetDevice(device);
+					// The border is restored only here; on first creation the form keeps its
+					// current style.
+					if(!fullscreen) FormBorderStyle       = FormBorderStyle.Sizable;
+				}
+			} catch(Exception ex) {
+				Console.WriteLine("Exception:initMDX:"+ex);
+				// A false return leaves lostflag set, so OnFocus retries.
+				return false;
+			}
+
+			return true;
+		}
+
+		void onLostDevice(object o, EventArgs e) {
+			// Stopping the timer and setting lostflag halts play until a focus change rebuilds the
+			// device.
+			if(cpuLock || isDisposing)  return;
+			if(o==null) return;
+			cpuLock = true;
+			gameTimer.Stop();
+			Console.WriteLine("Device Lost:"+o+":"+e);
+			lostflag = true;
+		}
+
+		void onResetDevice(object o, EventArgs e) {
+			if(isDisposing)  return;
+			if(o!=null) {
+				Console.WriteLine("Device Reset:"+o+":"+e);
+
+				// A reset from the device resumes the loop that onLostDevice stopped.
+				cpuLock = false;
+				gameTimer.Start();
+			}
+		}
+
+	}
+}
