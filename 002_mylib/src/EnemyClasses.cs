@@ -1485,6 +1485,15 @@ namespace mylib
 		//
 		//
 		//
+		public PixelEffector( ScreenManager E, System.Drawing.Image I )
+		{
+			manager = E;
+			SetBuffer( I );
+		}
+
+		//
+		//
+		//
 		public bool SetBuffer( System.Drawing.Image I )
 		{
 			try{

@@ -5,6 +5,7 @@ namespace mylib {
 	using System.Drawing;
 	using Microsoft.DirectX;
 	using Microsoft.DirectX.Direct3D;
+	using Font = System.Drawing.Font;
 
 	public class EnvManager : 
 		StageManager, ScreenManager, ConsoleDebugger, GameEventManager {
@@ -419,6 +420,42 @@ namespace mylib {
 		double rad;
 		Color full;
 		Color half;
+
+		public EnvManager(string codeBase, int w, int h, Microsoft.DirectX.Direct3D.Device device) {
+			this.codeBase = codeBase;
+			DxDevice = device;
+			R = new Random();
+			// 32x32 blocks: the virtual screen of 512x448 is 16x14 blocks.
+			blockWidth = 32;
+			blockHeight = 32;
+			lastStage = new System.Collections.ArrayList();
+			enemies = new ObjGroup();
+			others = new ObjGroup();
+			effects = new ObjGroup();
+			gamePad1 = new GamePad();
+
+			// Sprites read the screen size for their default font, and the loader needs the
+			// device for its placeholder texture before the stage reads image 0.
+			initGraphics(w, h);
+			Sprite.Manager = this;
+			iLoader = new ILoader(this);
+			gameStage = new GameStage(this);
+			zSorter = new ZSorter();
+
+			dummyObject = new DummyObject(this, 0, 0);
+			goalFlag = new GoalFlag(this, 0, 0, 0, 0);
+			castleFlag = new CastleFlag(this, 0, 0, 0, 0);
+			maryo = new Player(this, this, 0, 0, gamePad1);
+
+			wScreen = new WaitScreen(this);
+			tScreen = new TitleScreen(this, gamePad1);
+			scoreBoard = new ScoreBoard(this);
+
+			rad = Math.PI / 180;
+			full = Color.White;
+			half = Color.FromArgb(255, 128, 128, 128);
+			lastWorld = 1;
+		}
 
 		private void initGraphics(int w, int h){
 			this.screenWidth = w;

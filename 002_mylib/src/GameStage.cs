@@ -124,6 +124,13 @@ namespace mylib
 		private Microsoft.DirectX.Matrix scaleMatrix;
 		private System.Drawing.Rectangle srcRect;
 		
+		public GameStage(StageManager E)
+		{
+			manager = E;
+			init();
+			blocks = new BlockObjects(manager);
+		}
+		
 		/// <summary>
 		/// Allocates fixed-size buffers once; erase() clears them in place between stages instead
 		/// of reallocating.

@@ -279,6 +279,11 @@ namespace mylib
 		/// </summary>
 		Rectangle rect2;
 
+		public AnimatedTexture(Bitmap bmp, Device device)
+		{
+			init(bmp, device);
+		}
+
 		private void init(Bitmap bmp, Device device)
 		{
 			srcBitmap = bmp;

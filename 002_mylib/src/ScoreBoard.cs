@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
-using JoyPad;
 using mylib;
 
 namespace mylib
@@ -33,6 +32,14 @@ namespace mylib
 		Color color;
 		Color colorY;
 		Color colorR;
+
+		public ScoreBoard(StageManager E)
+		{
+			manager = E;
+			color = Color.White;
+			colorY = Color.Yellow;
+			colorR = Color.Red;
+		}
 
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.DirectX;
-using JoyPad;
 
 namespace mylib
 {
@@ -51,6 +50,16 @@ namespace mylib
 
 		public static Microsoft.DirectX.Direct3D.Sprite DxSprite 
 		{ set { dxSprite = value; } }
+
+		public Sprite() : this(0, 0, 0)
+		{
+		}
+		public Sprite(double xx, double yy, double zz)
+		{
+			MoveTo(xx, yy, zz);
+			id = idcnt++;
+			Opacity = 1;
+		}
 
 		
 		public static ScreenManager Manager

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
-using JoyPad;
 
 namespace mylib
 {
@@ -71,7 +70,7 @@ namespace mylib
 			{
 				return false;
 			}
-			if (m.Mind!=Mind.Maryo)
+			if (m.Mind!=Mind.Player)
 			{
 				return false;
 			}

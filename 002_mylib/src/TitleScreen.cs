@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.DirectX;
-using JoyPad;
 
 namespace mylib
 {

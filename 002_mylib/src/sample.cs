@@ -337,7 +337,7 @@ namespace mylib {
 		// A pending item is written once, at the block's original cell rather than its bounced
 		// position, and then cleared so it is not written again.
 		if (replaceItem>=0) {
-			manager.SetXYPointObject(x,firstY,replaceItem,WriteMode.Full);//Item放置
+			manager.SetXYPointObject(x,firstY,replaceItem,WriteMode.All);//Item放置
 			replaceItem = -1;
 		}
 		// The bounce hits enemies and other objects only while the block is rising.

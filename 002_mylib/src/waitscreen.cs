@@ -30,6 +30,10 @@ namespace mylib {
 		private Vector3 center;
 		private Vector3 pos;
 
+		public WaitScreen(EnvManager E) {
+			manager = E;
+		}
+
 		public int Mozaic {
 			get { return mozaic; }
 		}
