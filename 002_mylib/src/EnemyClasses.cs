@@ -161,7 +161,7 @@ namespace mylib
 			}
 			// For the first ten frames of a breath the boss shows the breath face and pushes that
 			// breath down 3.2 per frame, so it leaves the mouth on a downward slope.
-			if( lastBreath!=null && lastBreath.InnerTimer<10 ){
+			if( lastBreath!=null && lastBreath.Alive>0 && lastBreath.InnerTimer<10 ){
 				Face = imgBreath;
 				lastBreath.Y += 3.2;
 			}
@@ -1381,7 +1381,6 @@ namespace mylib
 					if(( stepped  == true )){
 						Visible = false;
 						obj.StepEnemy( this );
-						obj.GetScore( score );
 						MCharacter shell;
 						if( charCode == 133 || charCode == 134 ){
 							shell = manager.CreateEnemy( 130, x, y+3, 0 );

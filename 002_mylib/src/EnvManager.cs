@@ -699,6 +699,7 @@ namespace mylib {
 			stageMode = gameStage.StageMode;
 			EnemyParameter.Lift_liftWidth = gameStage.LiftWidth;
 			callEnemyCnt = gameStage.EnemyRate;
+			callEnemyRate = gameStage.EnemyRate;
 			EnemyParameter.LiveCannonMax = gameStage.MaxEnemies;
 			autoScrollX = gameStage.AutoScrollX;
 			autoScrollY = gameStage.AutoScrollY;

@@ -161,8 +161,8 @@ namespace mylib
         /// <returns>真偽</returns>
         public override bool Collision(MCharacter obj)
         {
-            // Only enemies and fire are tested here.
-            if (!((int)obj.Mind == (int)Mind.Enemy || obj.Mind==mylib.Mind.Fire))
+            // Only the player and fire are tested here.
+            if (!((int)obj.Mind == (int)Mind.Player || obj.Mind==mylib.Mind.Fire))
             {
                 return false;
             }

@@ -1068,11 +1068,14 @@ namespace mylib
 				}
 			}
 			// Without any map rows, the stage falls back to a two-row floor 13 blocks wide at rows
-			// 13 and 14. Rows 0 to 12 are empty, so Create stops at once and the map ends up with
-			// 0 rows.
+			// 13 and 14, under empty rows 0 to 12.
 			if (lineno == 0)
 			{
 				// 地形情報が1行もない場合
+				for (int i = 0; i < 13; i++)
+				{
+					dat[i] = "00";
+				}
 				dat[13] = "01010101010101010101010101";
 				dat[14] = "01010101010101010101010101";
 			}

@@ -179,7 +179,7 @@ namespace mylib
 				// Only walking speed is stored, so a wake restores the walk speed and not a kick
 				// speed.
 				if (kameMode == kameWalk)
-					xMoveDefault = xMove;
+					xMoveDefault = Math.Abs(xMove);
 				kameMode = kameSleep;
 
 				mind = Mind.Enemy;
@@ -254,7 +254,6 @@ namespace mylib
 		int bouns = master.GetBonus(kickBonus++);
 		if (bouns == 999999)
 		{
-			master.GetItem(5);
 			manager.CreateMessage("+ 1GET +", x, y);
 		}
 		else

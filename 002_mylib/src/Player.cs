@@ -1359,7 +1359,6 @@ namespace mylib {
 			if (ret == 999999) {
 				manager.CreateMessage ("+1GET+", x, y);
 			} else {
-				GetScore (ret);
 				manager.CreateEffect (0x4000, x, y, ret);
 			}
 			
@@ -1980,6 +1979,7 @@ namespace mylib {
 					}
 					x = System.Math.Floor ((x + charBodyWidth / 2) / manager.BlockWidth) * manager.BlockWidth - charBodyWidth / 3 + 4;
 					
+					GetScore (bonus);
 					manager.CreateMessage (bonus + "", x + manager.BlockWidth, y);
 				}
 				y += 10;

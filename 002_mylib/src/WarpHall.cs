@@ -41,7 +41,7 @@ namespace mylib {
 					x+=manager.BlockWidth-charBodyWidth/2;
 					y-=charBodyHeight/2;
 					break;
-				case 0x4005 : //20485
+				case 0x5005 : //20485
 					//levelWarp 
 					hFace=0;
 					vFace=-1;

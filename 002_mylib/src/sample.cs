@@ -408,6 +408,17 @@ namespace mylib {
 		}
 		mind = mylib.Mind.Other; 
 	}
+	public override bool Action() { 
+		// Each piece speeds up by its own acceleration and then moves by its speed.
+		for ( int i = 0; i < 4; i++) { 
+			xm[i] += xa[i]; 
+			ym[i] += ya[i]; 
+			xb[i] += xm[i]; 
+			yb[i] += ym[i]; 
+			if ( blk[i] != null) blk[i].MoveTo(xb[i],yb[i]); 
+		}
+		return base.Action(); 
+	}
 	public override int Kill ( KillMode kmode ) {
 		if ( alive < 0) return -1; 
 		for ( int i = 0; i < 4; i++) { 
@@ -489,7 +500,6 @@ namespace mylib {
 					if ( registPress < 0 ) {
 						Kill(KillMode.Press); 
 						obj.StepEnemy(this); 
-						obj.GetScore(score); 
 					}
 				} 
 				else obj.Damage(this); 
