@@ -21,6 +21,7 @@ namespace Game.Tests
 		public readonly EnvManager Env;
 		public readonly GamePad Pad;
 		public int Damages;
+		bool playing;
 
 		public Play() : this(Folder) { }
 
@@ -73,6 +74,7 @@ namespace Game.Tests
 			Assert.True(Until(() => Env.Mode == EnvManager.Waiting && Env.GameStage.InfoText1 == "SELECT A WORLD", 400, () => Pad.ButtonA = 1));
 			Pad.ButtonA = 0;
 			Assert.True(Until(() => Env.Mode == EnvManager.Gaming, 100));
+			playing = true;
 		}
 
 		/// <summary>
@@ -80,7 +82,7 @@ namespace Game.Tests
 		/// </summary>
 		public void Go(int n)
 		{
-			NewGame();
+			if (!playing) NewGame();
 			Env.SetWorldNumber(P, (n + 3) / 4);
 			while ((Env.GetWorldNumber() - 1) * 4 + Env.GetAreaNumber() < n) Env.NextStage(P);
 			SkipInfo();
@@ -98,6 +100,67 @@ namespace Game.Tests
 		public static object Field(object o, string name)
 		{
 			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+		}
+	}
+}
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The game's own window, without its message loop: the tests tick its timer handler and
+	/// hand it key events.
+	/// </summary>
+	class Window : System.IDisposable
+	{
+		public readonly WinMain Form;
+		public readonly EnvManager Env;
+
+		public Window()
+		{
+			System.Environment.CurrentDirectory = Play.Folder;
+			typeof(WinMain).GetField("argv", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new string[0]);
+			Form = new WinMain();
+			Env = (EnvManager)Play.Field(Form, "env");
+		}
+
+		public Player P { get { return Env.GetPlayerObject(); } }
+
+		public object Call(string name, params object[] args)
+		{
+			for (System.Type t = Form.GetType(); t != null; t = t.BaseType)
+			{
+				MethodInfo m = t.GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance);
+				if (m != null) return m.Invoke(Form, args);
+			}
+			throw new System.MissingMethodException(name);
+		}
+
+		public void Tick(int n = 1)
+		{
+			for (int i = 0; i < n; i++) Call("GameTimerEvent", null, System.EventArgs.Empty);
+		}
+
+		public void Down(System.Windows.Forms.Keys k) { Call("OnKeyDown", new System.Windows.Forms.KeyEventArgs(k)); }
+		public void Up(System.Windows.Forms.Keys k) { Call("OnKeyUp", new System.Windows.Forms.KeyEventArgs(k)); }
+
+		/// <summary>
+		/// Presses X, a frame at a time, until play begins in the hub.
+		/// </summary>
+		public void NewGame()
+		{
+			for (int i = 0; i < 400 && !(Env.Mode == EnvManager.Gaming && Env.GameStage.InfoText1 == "SELECT A WORLD"); i++)
+			{
+				Down(System.Windows.Forms.Keys.X);
+				Tick();
+			}
+			Up(System.Windows.Forms.Keys.X);
+			Assert.Equal(EnvManager.Gaming, Env.Mode);
+			Tick(20);
+		}
+
+		public void Dispose()
+		{
+			Form.Dispose();
 		}
 	}
 }
