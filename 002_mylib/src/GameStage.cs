@@ -1349,6 +1349,7 @@ namespace mylib
 						loader.Add(s);
 					}
 				}
+				r.Close();
 			}
 			catch (System.Exception e)
 			{

@@ -128,7 +128,14 @@ namespace mylib
 				{
 					Uri uri = new Uri(manager.CodeBase + str);
 
-					return new Bitmap(WebRequest.Create(uri).GetResponse().GetResponseStream());
+					// The response is copied and closed, so its connection is free for the next
+					// request; the bitmap keeps the copy open as GDI+ needs.
+					using (WebResponse response = WebRequest.Create(uri).GetResponse())
+					{
+						MemoryStream copy = new MemoryStream();
+						response.GetResponseStream().CopyTo(copy);
+						return new Bitmap(copy);
+					}
 				}
 				else
 				{
