@@ -134,6 +134,7 @@ namespace mylib
 					{
 						MemoryStream copy = new MemoryStream();
 						response.GetResponseStream().CopyTo(copy);
+						copy.Position = 0;
 						return new Bitmap(copy);
 					}
 				}
