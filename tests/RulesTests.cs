@@ -38,6 +38,13 @@ namespace Game.Tests
 			Assert.Equal(0x7f, s.GetXYBlockObject(0, 2));
 			// off the map is empty
 			Assert.Equal(0, s.GetXYBlockObject(-1, 0));
+			// a background colour that is not plain hex leaves the rest of the stage to load
+			File.WriteAllText(file, "bgColor=#ff8000\n\"0102\n");
+			g.Env.LoadStage(file);
+			Assert.Equal(new int[] { 2, 1 }, new int[] { s.Cols, s.Rows });
+			// map rows handed over in memory keep their blocks
+			s.Create(new string[] { new string('0', 62) + "c8", "0102" });
+			Assert.Equal(new int[] { 32, 2, 0xc8, 2 }, new int[] { s.Cols, s.Rows, s.GetXYBlockObject(31, 0), s.GetXYBlockObject(1, 1) });
 		}
 
 		[Fact]

@@ -653,15 +653,15 @@ namespace mylib
 		{
 			erase();
 			
-			// Source rows go straight into dat. Load cuts each row to 300 characters, which is
-			// half of what Create would accept.
+			// Source rows go straight into dat. A row longer than the Xmax*2 characters Create
+			// accepts is cut to that length.
 			for (int r = 0; r < src.Length; r++)
 			{
 				if (r >= Ymax)
 				{
 					return ;
 				}
-				dat[r] = substring(src[r], 0, Xmax);
+				dat[r] = src[r].Length > Xmax * 2 ? substring(src[r], 0, Xmax * 2) : src[r];
 			}
 		}
 		
@@ -1186,9 +1186,9 @@ namespace mylib
 			rs = param(mp, "bgColor", "");
 			if (!rs.Equals(""))
 			{
-				// bgColor is given as RRGGBB hex, for example ff8000 for orange. Invalid hex
-				// throws here, and nothing catches it.
-				bgColor = System.Drawing.Color.FromArgb(System.Convert.ToInt32(substring(rs, 0, 2), WriteRam), System.Convert.ToInt32(substring(rs, 2, 4), WriteRam), System.Convert.ToInt32(substring(rs, 4, 6), WriteRam));
+				// bgColor is given as RRGGBB hex, for example ff8000 for orange. A pair that is not
+				// hex is logged and reads as 0.
+				bgColor = System.Drawing.Color.FromArgb(pInt(substring(rs, 0, 2), WriteRam), pInt(substring(rs, 2, 4), WriteRam), pInt(substring(rs, 4, 6), WriteRam));
 			}
 			else
 			{
@@ -1312,6 +1312,7 @@ namespace mylib
 							loader.Add(s);
 						}
 					}
+					r.Close();
 				}
 			}
 			catch (System.Exception e)
