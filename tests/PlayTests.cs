@@ -223,9 +223,18 @@ namespace Game.Tests
 			g.P.Y = 200;
 			Assert.True(g.Until(() => g.P.YMove < -18, 40));
 
-			// a cannon fires at the player
 			g.Go(10);
 			g.Env.Enemies.Clear();
+			// a scrolling background object keeps its place while the view stands still
+			Stand(g, 40);
+			BackgroundObject princess = (BackgroundObject)g.Env.CreateObject(204, g.P.X + 64, g.P.Y, 0);
+			princess.Scroll = true;
+			g.Frame();
+			double px = princess.X;
+			g.Frames(5);
+			Assert.Equal(px, princess.X);
+
+			// a cannon fires at the player
 			EnemyParameter.LiveCannonCnt = 0;
 			Stand(g, 2);
 			g.Env.CreateXYBlockEnemy(0x8b, 10, 11, 1);

@@ -397,7 +397,7 @@ namespace mylib {
 			double q = y+charBodyHeight;
 			double v = m.X+m.Width/2;
 
-			if(m.YMove - m.YMove >= 16) {
+			if(m.YMove - yMove >= 16) {
 				return true;
 			}
 			if(p<q && m.yMove>10) { return true; }
@@ -644,7 +644,12 @@ namespace mylib {
 
 		public override bool DrawEntry() {
 			if(manager.CheckScreen(this) < 0) return false; 
-			return base.DrawEntry();
+			// The base draw moves to the shown x,y, which for a scrolling object is not the base
+			// position, so the base position is kept.
+			double bx = baseX, by = baseY;
+			bool ret = base.DrawEntry();
+			baseX = bx; baseY = by;
+			return ret;
 		}
 
 	}//BackgroundObject
