@@ -570,9 +570,8 @@ namespace mylib {
 			this.Others.Clear();
 			this.Effects.Clear();
 
-			// The check uses > rather than >=, so currentStage equal to Length still indexes out
-			// of range.
-			if (currentStage > StageMode.StageSrc.Length) {
+			// A stage past the end of the list falls back to the last one.
+			if (currentStage >= StageMode.StageSrc.Length) {
 				currentStage = StageMode.StageSrc.Length -1;
 			}
 			StageChange (p, StageMode.StageSrc [currentStage]);
@@ -940,7 +939,7 @@ namespace mylib {
 			// Inverse of GetWorldNumber: world n starts at stage 4n-3, for example world 2 at
 			// stage 5. A value past the stage list wraps to stage 0.
 			int s = n * 4;
-			if (s > StageMode.StageSrc.Length+3) s = 0;
+			if (s > StageMode.StageSrc.Length+2) s = 0;
 			currentStage = s-3;
 			if (currentStage < 0) currentStage =0;
 			retryFlag = false;
@@ -1025,8 +1024,9 @@ namespace mylib {
 				
 			}catch (Exception ex){
 				DBGn ("Exception:EnvManager.Draw:"+ex);
+			}finally{
+				drawing = false;
 			}
-			drawing = false;
 		}
 		// 描画
 		public void BufferToScreen(Graphics g, int ctx, int cty, int dw, int dh) {
@@ -1851,7 +1851,9 @@ namespace mylib {
 			screenRect.Width = w;
 			screenRect.Height = h;
 			
-			// Each call adds another set of handlers to the same objects.
+			// The device keeps one disposing handler across resets; the sprite and render target
+			// are new each call.
+			device.Disposing -= new EventHandler(onDeviceDisposing);
 			device.Disposing += new EventHandler(onDeviceDisposing);
 			dxSprite.Lost += new EventHandler(onSpriteLost);
 			render.Lost += new EventHandler(onRenderLost);
