@@ -182,8 +182,9 @@ namespace mylib
 		}
 
 		void GameTimerEvent(Object obj, EventArgs e) {
-			// Ticks may still arrive after the device has been disposed; they are ignored.
-			if(device.Disposed) {
+			// Ticks are ignored while there is no device, as when creating it failed, and after it
+			// has been disposed.
+			if(device==null || device.Disposed) {
 				return;
 			}
 			device.ShowCursor(!fullscreen);
