@@ -818,7 +818,7 @@ namespace mylib
 
 
 			case liftDown:
-				if(top+vh<y+charBodyHeight)
+				if(top+vh<y)
 				{
 					y=top-charBodyHeight;
 				}
@@ -836,7 +836,7 @@ namespace mylib
 			case liftLeft:
 				if(x<-charBodyWidth)
 				{
-					x = xmax;	// right
+					x = xmax+vw;	// right
 				}
 				break;
 			
@@ -1508,6 +1508,7 @@ namespace mylib
 				// The buffer is made once with the first image's size; a later, larger image is
 				// still scaled into the same buffer.
 				if( buf == null ){ buf = new System.Drawing.Bitmap(w,h); }
+				if( gt != null ){ gt.Dispose(); }
 				gt = System.Drawing.Graphics.FromImage( buf );
 				gt.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
 				gt.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;

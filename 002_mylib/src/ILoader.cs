@@ -346,7 +346,10 @@ namespace mylib
 			g.DrawImage(srcBitmap, rect2, rect1, GraphicsUnit.Pixel);
 			g.Dispose();
 
-			return Texture.FromBitmap(device, Bitmap, 0, Pool.Managed);
+			// The texture holds its own copy, so the padded bitmap is released.
+			Texture t = Texture.FromBitmap(device, Bitmap, 0, Pool.Managed);
+			Bitmap.Dispose();
+			return t;
 		}
 		private void OnFrameChanged(Object o, EventArgs e)
 		{

@@ -1352,7 +1352,7 @@ namespace mylib {
 				manager.CreateEffect (0x4000, x, y, ret);
 			}
 			
-			return score;
+			return ret;
 		}
 		public override int GetStarBonus () {
 			int ret = GetBonus (starBonus++);

@@ -141,9 +141,10 @@ namespace mylib
 		public static Brush DefaultBrush { get { return defaultBrush; } set { defaultBrush = value; } }
 
 		/// <summary>
-		/// Setting the font builds a new Direct3D font on the manager's device each time.
+		/// Setting the font builds a new Direct3D font on the manager's device each time, and
+		/// releases the one it replaces.
 		/// </summary>
-		public Font Font { set { drawFont  = value; dxFont = new Microsoft.DirectX.Direct3D.Font(manager.DxDevice, value ); } get { return drawFont; } }
+		public Font Font { set { drawFont  = value; if (dxFont != null) dxFont.Dispose(); dxFont = new Microsoft.DirectX.Direct3D.Font(manager.DxDevice, value ); } get { return drawFont; } }
 		public Color Color 
 		{ 
 			set 
