@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Jobs 4 to 12, played on the stage files in data/.
+	/// Play on the stage files in data/, from moving about to the end of the game.
 	/// </summary>
 	public class PlayTests
 	{

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The rules the jobs rest on: how a stage file is read, what each block does, how stages map
+	/// The rules that play rests on: how a stage file is read, what each block does, how stages map
 	/// to worlds.
 	/// </summary>
 	public class RulesTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Jobs 1 to 3: start, title demo, new game.
+	/// The start, the title demo and a new game.
 	/// </summary>
 	public class StartTests
 	{

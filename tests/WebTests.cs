@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Job 17: with a web code base the game reads its stages and images over HTTP, here from a
+	/// With a web code base the game reads its stages and images over HTTP, here from a
 	/// server on this machine serving the data folder. The code base names the machine by its host
 	/// name, where only two connections to it may be open at once.
 	/// </summary>

@@ -8,7 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Jobs 13 to 16, through WinMain's own key, focus, timer and device handlers.
+	/// Pause, full screen, the test keys and the joypad, through WinMain's own key, focus, timer
+	/// and device handlers.
 	/// </summary>
 	public class WindowTests
 	{

@@ -5,9 +5,9 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The slips that stopped play, each seen through the game's own classes.
+	/// Faults that once stopped play, each seen through the game's own classes.
 	/// </summary>
-	public class MendTests
+	public class RegressionTests
 	{
 		[Fact]
 		public void CalledBulletsComeAndGoWithoutADivisionByZero()
