@@ -373,8 +373,7 @@ namespace mylib {
 
 		bool basicCollision(MCharacter m) {
 			if(m==this) return false;
-			bool ret = basicCollision(m.X, m.Y, m.Width, m.Height);
-			return ret;
+			return basicCollision(m.X, m.Y, m.Width, m.Height);
 		}
 
 		/// <summary>

@@ -113,7 +113,7 @@ namespace mylib
 			innerTimer+=1;
 
 
-			bool onScreen = ((ScreenManager)manager).CheckScreen( this ) > 0;
+			bool onScreen = manager.CheckScreen( this ) > 0;
 			Player p = manager.GetPlayerObject( 0 );
 			// Beyond fireReach screen widths from the player the boss freezes entirely: counters,
 			// movement and facing are not updated, so its attack timers pause until the player
@@ -152,7 +152,7 @@ namespace mylib
 					// The breath spawns in front of the head only when the boss is on screen; off
 					// screen CallEnemy is used instead, so lastBreath keeps pointing at the
 					// previous breath.
-					lastBreath = manager.CreateEnemy( (int)4272, headX-charHeadWidth, y, hFace );
+					lastBreath = manager.CreateEnemy( 4272, headX-charHeadWidth, y, hFace );
 				}
 				else{
 					manager.CallEnemy( 4272 );
@@ -220,8 +220,7 @@ namespace mylib
 			if( obj.Alive<0 )return false;
 
 
-			int ret = ((ScreenManager)manager).CheckScreen( this );
-			if( ret < 0 ){
+			if( manager.CheckScreen( this ) < 0 ){
 				return false;
 			}
 
@@ -229,7 +228,7 @@ namespace mylib
 			{
 				case mylib.Mind.Player:
 					obj.Damage(this);
-					if( !((Player)obj).Ghost ){
+					if( !obj.Ghost ){
 						manager.CreateMessage( "GA!!", x, y );
 					}
 					break;
@@ -265,8 +264,7 @@ namespace mylib
 
 
 			// 通常のあたり判定（胴体）
-			bool b = base.Collision( obj );
-			if( b ){
+			if( base.Collision( obj ) ){
 				return true;
 			}
 
@@ -426,8 +424,8 @@ namespace mylib
 
 			innerTimer+=1;
 
-			int ei = ((ScreenManager)manager).CheckScreen( this );
-			int leftNoseScrolls = ((ScreenManager)manager).CheckScreen( firstX, firstY, charBodyWidth, charBodyHeight );
+			int ei = manager.CheckScreen( this );
+			int leftNoseScrolls = manager.CheckScreen( firstX, firstY, charBodyWidth, charBodyHeight );
 			Player player = manager.GetPlayerObject( 0 );
 
 			if( sleepCounter==0 ){
@@ -701,8 +699,7 @@ namespace mylib
 			if( alive <0 )return false;
 
 
-			int ret = ((ScreenManager)manager).CheckScreen( this );
-			if( ret < 0 ){
+			if( manager.CheckScreen( this ) < 0 ){
 				return false;
 			}
 			//hit collision
@@ -976,7 +973,7 @@ namespace mylib
 		override public bool Action()
 		{
 			if( alive<0 )return false;
-			if( ((ScreenManager)manager).CheckScreen( this ) < 0 ){
+			if( manager.CheckScreen( this ) < 0 ){
 				return false;
 			}			innerTimer+=1;
 			bool near = false;
@@ -1032,7 +1029,7 @@ namespace mylib
 			if( obj.Alive<0 )return false;
 
 
-			if( ((ScreenManager)manager).CheckScreen( this ) < 0 ){
+			if( manager.CheckScreen( this ) < 0 ){
 				return false;
 			}
 
@@ -1057,7 +1054,7 @@ namespace mylib
 					break;
 
 				case mylib.Mind.Player:
-					if( ((Player)obj).Star ){
+					if( obj.Star ){
 						obj.GetStarBonus();
 						obj.GetScore( score );
 						Kill( KillMode.Star );
@@ -1308,8 +1305,7 @@ namespace mylib
 		override public bool Action()
 		{
 			if( alive<0 )return false;
-			int ret = ((ScreenManager)manager).CheckScreen( this );
-			if( ret < 0 ){
+			if( manager.CheckScreen( this ) < 0 ){
 				return false;
 			}
 			innerTimer+=1;
@@ -1362,14 +1358,14 @@ namespace mylib
 			if( obj.Alive<0 )return false;
 
 
-			if( ((ScreenManager)manager).CheckScreen( this ) < 0 )
+			if( manager.CheckScreen( this ) < 0 )
 			{
 				return false;
 			}
 			switch( obj.Mind )
 			{
 				case mylib.Mind.Player : // 接触して
-					if( ((Player)obj).Star == true ){
+					if( obj.Star == true ){
 						obj.GetStarBonus();
 						obj.GetScore( score );
 						Kill(KillMode.Star);
@@ -1377,8 +1373,7 @@ namespace mylib
 					}
 
 
-					bool stepped = stepCollision( obj );
-					if(( stepped  == true )){
+					if( stepCollision( obj ) ){
 						Visible = false;
 						obj.StepEnemy( this );
 						MCharacter shell;
@@ -1405,8 +1400,7 @@ namespace mylib
 
 					MCharacter m;
 					if( charCode == 132 || charCode == 133 ){
-						int converted_charCode = ( charCode == 132 ? 129 : 130 );
-						m = manager.CreateEnemy( converted_charCode, x, y-3, 0 );	//yMove change 20050428
+						m = manager.CreateEnemy( charCode == 132 ? 129 : 130, x, y-3, 0 );	//yMove change 20050428
 					}else{
 						m = manager.CreateEnemy( 130, x, y-3, 0 );
 					}

@@ -728,7 +728,7 @@ namespace mylib {
 
 		}
 		public void stageZeroInit() {
-			MCharacter m = new MCharacter ((StageManager)this, 0, 0);
+			MCharacter m = new MCharacter (this, 0, 0);
 			m.GroupEntry (Others);
 			m.Sprite.BitmapImageName = "img/logo.gif";
 			m.SetSize(384,150,384,150);
@@ -1085,8 +1085,8 @@ namespace mylib {
 				ct.X = 0; ct.Y = 0;
 				// Without rotation, ctx and cty shift the source in texture pixels by dividing the
 				// destination offset by the scale.
-				ps.X = -(int)Math.Round((float)ctx/rx);
-				ps.Y = -(int)Math.Round((float)cty/ry);
+				ps.X = -(int)Math.Round(ctx/rx);
+				ps.Y = -(int)Math.Round(cty/ry);
 			}
 			try {
 				dxSprite.Transform = scMatrix;
@@ -1470,8 +1470,7 @@ namespace mylib {
 			return CreateEnemy(code, x * blockWidth, y * blockHeight, option);
 		}
 		public MCharacter CreateEnemy(int code, double x, double y, int option) {
-			MCharacter m = CreateEnemy(code, x, y, option, enemies);
-			return m;
+			return CreateEnemy(code, x, y, option, enemies);
 		}	
 		public MCharacter CreateEnemy(int code, double x, double y, int option, ObjGroup group) {
 			MCharacter m = dummyObject;
@@ -1549,8 +1548,7 @@ namespace mylib {
 		
 		//"Effect"strongなObjCharacterを作成
 		public MCharacter CreateEffect(int code, double x, double y, int option) {
-			MCharacter m = CreateEffect(code, x, y, option, effects);
-			return m;
+			return CreateEffect(code, x, y, option, effects);
 		}
 		public MCharacter CreateEffect(int code, double x, double y, int option, ObjGroup group) {
 			// The block-snapped position is used only by the splash effect, which snaps to the
@@ -1771,8 +1769,7 @@ namespace mylib {
 					cx = mmm + scrollLeft + virtualWidth*0.75;
 				}
 				double cy = scrollTop + virtualHeight - 3;
-				MCharacter m = CreateEnemy(141, cx, cy, message);
-				return m;
+				return CreateEnemy(141, cx, cy, message);
 			}
 			if (code == 4272) {
 				x = sr + 50;

@@ -126,7 +126,7 @@ namespace mylib
             {
                 return false;
             }
-            if (((ScreenManager)manager).CheckScreen(this) < 0)
+            if (manager.CheckScreen(this) < 0)
             {
                 return false;
             }
@@ -162,7 +162,7 @@ namespace mylib
         public override bool Collision(MCharacter obj)
         {
             // Only the player and fire are tested here.
-            if (!((int)obj.Mind == (int)Mind.Player || obj.Mind==mylib.Mind.Fire))
+            if (!(obj.Mind == Mind.Player || obj.Mind==mylib.Mind.Fire))
             {
                 return false;
             }
@@ -176,7 +176,7 @@ namespace mylib
                 return false;
             }
 
-            if (((ScreenManager)manager).CheckScreen(this) < 0)
+            if (manager.CheckScreen(this) < 0)
             {
                 return false;
             }
@@ -282,16 +282,13 @@ namespace mylib
         /// <returns></returns>
         public override bool DrawEntry()
         {
-            double rrx = rx;
-            double rry = ry;
-            
             for (int i = 0; i < balls; i++)
             {
                 if (fireball[i] != null)
                 {
                     // Ball i is placed i steps from the pivot, so ball 0 sits on the pivot; cSprY
                     // is used for both axes.
-                    fireball[i].MoveTo(x + rrx * i - cSprY, y + rry * i - cSprY);
+                    fireball[i].MoveTo(x + rx * i - cSprY, y + ry * i - cSprY);
                     fireball[i].DrawEntry();
                 }
             }

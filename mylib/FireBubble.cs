@@ -112,7 +112,7 @@ namespace mylib
             }
             // Visibility uses the whole leap range, not the current position, so a hidden bubble
             // still runs.
-            if (((ScreenManager)manager).CheckScreen(x, topY, charSpriteWidth, bottomY) < 0)
+            if (manager.CheckScreen(x, topY, charSpriteWidth, bottomY) < 0)
             {
                 return false;
             }
@@ -172,7 +172,7 @@ namespace mylib
             {
                 return false;
             }
-            if (((ScreenManager)manager).CheckScreen(this) < 0)
+            if (manager.CheckScreen(this) < 0)
             {
                 return false;
             }
@@ -182,8 +182,7 @@ namespace mylib
                 return false;
             }
             
-            Mind mind = obj.Mind;
-            if (mind == mylib.Mind.Player)
+            if (obj.Mind == mylib.Mind.Player)
             {
                 obj.Damage(this);
             }

@@ -238,8 +238,7 @@ namespace mylib
 
 			// Hitting any enemy ends the fireball with an effect; the enemy side of the hit is
 			// left to the group collision.
-			ArrayList al = enemy.GroupCollision(this);
-			if (al.Count > 0)
+			if (enemy.GroupCollision(this).Count > 0)
 			{
 				Kill(1);
 				return false;
@@ -261,7 +260,6 @@ namespace mylib
 
 			int floorBlock = manager.GetXYPointObject(tx, y -1);
 
-			int mmm = manager.GetXYPointObject(tx,y + charBodyHeight + yMove);
 			int mmm2 = manager.GetXYPointObject(tx,y + manager.BlockHeight);
 
 

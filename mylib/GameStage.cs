@@ -684,8 +684,8 @@ namespace mylib
 		public virtual int GetXYPointObject(double xx, double yy)
 		{
 			//ゲームメモリ上のxyブロック配置情報を頂点座標から取得
-			int x = (int) System.Math.Floor(xx / (double) manager.BlockWidth);
-			int y = (int) System.Math.Floor(yy / (double) manager.BlockHeight);
+			int x = (int) System.Math.Floor(xx / manager.BlockWidth);
+			int y = (int) System.Math.Floor(yy / manager.BlockHeight);
 			return GetXYBlockObject(x, y);
 		}
 		

@@ -90,12 +90,11 @@ namespace mylib
 				return false;
 			}
 			
-			Mind t = obj.Mind;
-			if (t == Mind.Player)
+			if (obj.Mind == Mind.Player)
 			{
 				obj.Damage(this);
 				// The message appears only when the player is not in the Ghost state.
-				if (((Player) obj).Ghost == false)
+				if (obj.Ghost == false)
 				{
 					manager.CreateMessage("GA!!", x, y);
 				}

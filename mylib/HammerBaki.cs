@@ -64,7 +64,7 @@ namespace mylib
 			if (alive < 0)
 				return false;
 
-			if (((ScreenManager)manager).CheckScreen(this) < 0)
+			if (manager.CheckScreen(this) < 0)
 				return false;
 
 			innerTimer++;

@@ -51,8 +51,7 @@ namespace mylib
 		/// </summary>
 		public Image GetImage(string str)
 		{
-			int at = GetImageID(str);
-			return GetImageData(at);
+			return GetImageData(GetImageID(str));
 		}
 
 		private void createUndefImage()
@@ -97,8 +96,7 @@ namespace mylib
 				// The new ID is the current list length, so images, names and textures must grow
 				// together.
 				int key = images.Count;
-				Bitmap add = null;
-				add = OpenImage(str);
+				Bitmap add = OpenImage(str);
 				// OpenImage returns the placeholder rather than null on failure, so a failed load
 				// still gets its own new ID showing the red block.
 				if (add == null)
@@ -300,14 +298,14 @@ namespace mylib
 
 			// まずアニメ化bitmapをテクスチャ化する。
 
-			Guid[] guids = ((Image)srcBitmap).FrameDimensionsList;
+			Guid[] guids = srcBitmap.FrameDimensionsList;
 			foreach (Guid guid in guids)
 			{
 				FrameDimension dimension = new FrameDimension(guid);
-				int frames = ((Image)srcBitmap).GetFrameCount(dimension);
+				int frames = srcBitmap.GetFrameCount(dimension);
 				for (int af = 0; af < frames; af++)
 				{
-					((Image)srcBitmap).SelectActiveFrame(dimension, af);
+					srcBitmap.SelectActiveFrame(dimension, af);
 					animTexture.Add(bmpToTexture(srcBitmap, device));
 				}
 			}
@@ -333,15 +331,15 @@ namespace mylib
 			// Texture sides are rounded up to a power of two; the transparent padding keeps the
 			// unused area invisible.
 			Bitmap Bitmap = new
-			Bitmap(size2X(((Image)srcBitmap).Width), size2X(((Image)srcBitmap).Height));
+			Bitmap(size2X(srcBitmap.Width), size2X(srcBitmap.Height));
 
 			Graphics g = Graphics.FromImage(Bitmap);
 			g.Clear(Color.FromArgb(0, 0, 0, 0));
 
-			rect1.Width = ((Image)srcBitmap).Width;
-			rect1.Height = ((Image)srcBitmap).Height;
-			rect2.Width = ((Image)srcBitmap).Width;
-			rect2.Height = ((Image)srcBitmap).Height;
+			rect1.Width = srcBitmap.Width;
+			rect1.Height = srcBitmap.Height;
+			rect2.Width = srcBitmap.Width;
+			rect2.Height = srcBitmap.Height;
 
 			g.DrawImage(srcBitmap, rect2, rect1, GraphicsUnit.Pixel);
 			g.Dispose();
@@ -385,7 +383,7 @@ namespace mylib
 		{
 			for (int i = 0; i < frameCount; i++)
 			{
-				if (texture[i] != (Texture)null)
+				if (texture[i] != null)
 					texture[i].Dispose();
 			}
 		}

@@ -109,7 +109,7 @@ namespace mylib
 			{
 				if (alive < 0)
 					return false;
-				if (((ScreenManager)manager).CheckScreen((MCharacter)this) < 0)
+				if (manager.CheckScreen(this) < 0)
 				{
 					Kill();
 					return false;
@@ -186,13 +186,12 @@ namespace mylib
 				return false; // 決められたとおりにしか動けません＝＝＝
 
 
-			Mind mind = obj.Mind;
-			switch (mind)
+			switch (obj.Mind)
 			{
 				case Mind.Enemy:
 					break;
 				case Mind.Player:
-					((Player)obj).GetItem(charCode);
+					obj.GetItem(charCode);
 					if (mode == itemUpLife)
 						manager.CreateMessage("+1GET+", x, y);
 					Kill();

@@ -58,7 +58,7 @@ namespace mylib
 			if (alive < 0)
 				return false;
 
-			if (((ScreenManager)manager).CheckScreen(this) < 0)
+			if (manager.CheckScreen(this) < 0)
 				return false;
 
 			innerTimer++;
@@ -70,8 +70,7 @@ namespace mylib
 			{
 				if (Collision(master))
 				{
-					bool msc = stepCollision(master);
-					if (msc)
+					if (stepCollision(master))
 					{
 						animateCounter = aCounterStart;
 						catching = true;

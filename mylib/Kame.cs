@@ -67,10 +67,9 @@ namespace mylib
 				checkFloor = true;
 				break;
 			case kameBakky:
-				int mm = manager.M(100);
 				score = 400;
 				// One in a hundred draws, which also scores ten times more.
-				if (mm == 0x40)
+				if (manager.M(100) == 0x40)
 				{
 					// まれに出る特別な見た目
 					imgWalkFile = "img/katochanwalkR.gif";
@@ -118,7 +117,7 @@ namespace mylib
 		if (alive < 0)
 			return false;
 
-		if (((ScreenManager)manager).CheckScreen(this) < 0)
+		if (manager.CheckScreen(this) < 0)
 		{
 			// A kicked shell leaving the screen turns back into a walker.
 			if (kameMode == kameKick)
@@ -211,7 +210,7 @@ namespace mylib
 				kameMode = kameWalk;
 
 				mind = Mind.Enemy;				
-				xMove = (double)xMoveDefault * (double)hFace;
+				xMove = xMoveDefault * hFace;
 				yAccel = walkmodeYAccel;
 				checkFloor = checkFloorDefault;
 				VFace = 1;
@@ -268,7 +267,7 @@ namespace mylib
 		if (alive < 0) // もう死んでる
 			return false;
 
-		if (((ScreenManager)manager).CheckScreen(this) < 0) // 見えてない
+		if (manager.CheckScreen(this) < 0) // 見えてない
 			return false;
 
 		switch (obj.Mind)
@@ -332,7 +331,7 @@ namespace mylib
 				break;
 
 			case Mind.Player:
-				if (((Player)obj).Star)
+				if (obj.Star)
 				{
 					obj.GetStarBonus();
 					Kill(KillMode.Star);

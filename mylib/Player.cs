@@ -557,8 +557,7 @@ namespace mylib {
 				// At most one coin is taken per probe row per frame; the tile is cleared first, so
 				// the same coin cannot be counted twice.
 				if (objIDMiddleLeft > 0) {
-					int n = manager.CheckCoin (objIDMiddleLeft);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDMiddleLeft) > 0) {
 						manager.SetXYPointObject (x + 1, y + charBodyHeight * 0.3, 0);
 						GetItem (1);
 							
@@ -568,8 +567,7 @@ namespace mylib {
 				}
 
 				if (!coinFlag) {
-					int n = manager.CheckCoin (objIDMiddleRight);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDMiddleRight) > 0) {
 						manager.SetXYPointObject (x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
 						GetItem (1);
 							
@@ -675,8 +673,7 @@ namespace mylib {
 				bool coinFlag = false;
 				
 				if (objIDUL > 0) {
-					int n = manager.CheckCoin (objIDUL);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDUL) > 0) {
 						manager.SetXYPointObject (xLeft, yUpper, 0);
 						GetItem (1);
 						
@@ -685,8 +682,7 @@ namespace mylib {
 					}
 				}
 				if (!coinFlag && objIDUR > 0) {
-					int n = manager.CheckCoin (objIDUR);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDUR) > 0) {
 						manager.SetXYPointObject (xRight, yUpper, 0);
 						GetItem (1);
 						
@@ -695,8 +691,7 @@ namespace mylib {
 					}
 				}
 				if (!coinFlag && objIDCL > 0) {
-					int n = manager.CheckCoin (objIDCL);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDCL) > 0) {
 						manager.SetXYPointObject (xLeft, yLower, 0);
 						GetItem (1);
 						
@@ -705,8 +700,7 @@ namespace mylib {
 					}
 				}
 				if (!coinFlag && objIDCR > 0) {
-					int n = manager.CheckCoin (objIDCR);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDCR) > 0) {
 						manager.SetXYPointObject (xRight, yLower, 0);
 						GetItem (1);
 						
@@ -1042,8 +1036,7 @@ namespace mylib {
 				bool flag = false;
 				
 				if (objIDMiddleLeft > 0) {
-					int n = manager.CheckCoin (objIDMiddleLeft);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDMiddleLeft) > 0) {
 						manager.SetXYPointObject (x + 1, y + charBodyHeight * 0.3, 0);
 						GetItem (1);
 						
@@ -1053,8 +1046,7 @@ namespace mylib {
 				}
 				
 				if (!flag) {
-					int n = manager.CheckCoin (objIDMiddleRight);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDMiddleRight) > 0) {
 						manager.SetXYPointObject (x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
 						GetItem (1);
 						
@@ -1168,8 +1160,7 @@ namespace mylib {
 				bool flag = false;
 				
 				if (objIDUL > 0) {
-					int n = manager.CheckCoin (objIDUL);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDUL) > 0) {
 						manager.SetXYPointObject (xLeft, yUpper, 0);
 						GetItem (1);
 						
@@ -1179,8 +1170,7 @@ namespace mylib {
 				}
 				
 				if (!flag && objIDUR > 0) {
-					int n = manager.CheckCoin (objIDUR);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDUR) > 0) {
 						manager.SetXYPointObject (xRight, yUpper, 0);
 						GetItem (1);
 						
@@ -1190,8 +1180,7 @@ namespace mylib {
 				}
 				
 				if (!flag && objIDCL > 0) {
-					int n = manager.CheckCoin (objIDCL);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDCL) > 0) {
 						manager.SetXYPointObject (xLeft, yLower, 0);
 						GetItem (1);
 						
@@ -1201,8 +1190,7 @@ namespace mylib {
 				}
 				
 				if (!flag && objIDCR > 0) {
-					int n = manager.CheckCoin (objIDCR);
-					if (n > 0) {
+					if (manager.CheckCoin (objIDCR) > 0) {
 						manager.SetXYPointObject (xRight, yLower, 0);
 						GetItem (1);
 						
@@ -1600,9 +1588,7 @@ namespace mylib {
 			SetAnimateMode (50);
 		}
 		public void Drop () {
-			int n;
-			n = evManager.EventDrop (this);
-			if (n < 0) {
+			if (evManager.EventDrop (this) < 0) {
 				SetMode (20, true);
 			}
 		}
@@ -1889,8 +1875,7 @@ namespace mylib {
 			}
 			
 			if (animateCounter % 15 == 0) {
-				MCharacter s = manager.CreateMessage (message, x, y);
-				s.Sprite.Color = System.Drawing.Color.Red;
+				manager.CreateMessage (message, x, y).Sprite.Color = System.Drawing.Color.Red;
 			}
 		}
 
@@ -1936,7 +1921,6 @@ namespace mylib {
 		// 
 		private void animGoal (int mcnt) {
 			double floorY = y + charBodyHeight + yMove;
-			int objID = manager.GetXYPointObject (x + charBodyWidth / 2, y + charBodyHeight / 2);
 			int blockFloorObjID = manager.GetXYPointObject (x + charBodyWidth / 2, floorY);
 			int blockFloorFlag = manager.CheckFloorBlock (blockFloorObjID);
 			int blockEndObjID = manager.GetXYPointObject (x + 8, y + charBodyHeight / 2);
@@ -1944,7 +1928,6 @@ namespace mylib {
 			
 			//flag
 			double flagFloorY = m.Y + m.Height + yMove;
-			int flagObjID = manager.GetXYPointObject (x + charBodyWidth / 2, m.Y + m.Height / 2);
 			int flagBlockFloorObjID = manager.GetXYPointObject (x + charBodyWidth / 2, flagFloorY);
 			int flagBlockFloorFlag = manager.CheckFloorBlock (flagBlockFloorObjID);
 
@@ -2198,8 +2181,7 @@ namespace mylib {
 				if (swichFlag) {
 					// An exit keeps moving while the probe ahead is still wall, resetting the
 					// counter to 10; once clear it ends on the next frame.
-					int j = manager.CheckWallBlock (manager.GetXYPointObject (newX, newY));
-					if (j > 0) {
+					if (manager.CheckWallBlock (manager.GetXYPointObject (newX, newY)) > 0) {
 						animateCounter = 10;
 					} else {
 						animateCounter = 1;
@@ -2345,8 +2327,7 @@ namespace mylib {
 			x += xMove;
 			
 			//effect image change
-			MCharacter s = manager.CreateEffect (0x4009, x, y, 0);
-			s.SetMaster (this);
+			manager.CreateEffect (0x4009, x, y, 0).SetMaster (this);
 			
 			// The player bounces off either screen edge at 5 px per frame.
 			if (x + charBodyWidth > manager.ScrollLeft + manager.VirtualWidth) {

@@ -256,9 +256,6 @@ namespace mylib
 			double pdx = psx * manager.DrawX;
 			double pdy = psy * manager.DrawY;
 
-			double ddx = drawWidth;
-			double ddy = drawHeight;
-
 
 			if (mode == TextMode)
 			{
@@ -277,13 +274,13 @@ namespace mylib
 			{
 				// Rectangle mode still draws through GDI+ Graphics, not the Direct3D sprite.
 				Brush brush = drawBrush != null ? drawBrush : defaultBrush;
-				g.FillRectangle(brush,(float)(pdx), (float)(pdy), (float)ddx,(float)ddy);
+				g.FillRectangle(brush,(float)(pdx), (float)(pdy), (float)drawWidth,(float)drawHeight);
 
 			}
 			else if (mode == BitmapMode)
 			{
-				double tableX = ddx / face.Width;
-				double tableY = ddy / face.Height;;
+				double tableX = drawWidth / face.Width;
+				double tableY = drawHeight / face.Height;
 				sourceRect.Width = face.Width;
 				sourceRect.Height = face.Height;
 				// The position is divided by the scale because the sprite transform scales it
@@ -300,12 +297,12 @@ namespace mylib
 				if (flipH)
 				{
 					scaleMatrix.M11 *= -1;
-					pos.X = (float)(-pos.X - face.Width);
+					pos.X = -pos.X - face.Width;
 				}
 				if (flipV) 
 				{
 					scaleMatrix.M22 *= -1;
-					pos.Y = (float)(-pos.Y - face.Height);
+					pos.Y = -pos.Y - face.Height;
 				}
 				dxSprite.Transform = scaleMatrix;
 				dxSprite.Draw(manager.GetTextureData(currentBitmapID),sourceRect,center,pos,Color.FromArgb(opa,255,255,255));

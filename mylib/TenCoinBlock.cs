@@ -44,8 +44,7 @@ namespace mylib
 			blockCode = option;
 
 
-			string fname = manager.GetBlockImageName(option );
-			imgWalk = getImageID( fname );
+			imgWalk = getImageID( manager.GetBlockImageName(option ) );
 			Face = imgWalk;
 
 		}
@@ -78,7 +77,7 @@ namespace mylib
 			// gives a coin and pushes the player down under the block.
 			if (m.YMove < 0 && m.Y > y ) 
 			{
-				((Player)m).GetItem(1);
+				m.GetItem(1);
 				MCharacter destC = manager.CreateObject(0x2000,x,y,blockCode);
 				destC.SetMaster(m);
 				manager.CreateEffect(0x4008,x,y,0);

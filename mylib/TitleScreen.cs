@@ -68,9 +68,9 @@ namespace mylib
 		{
 			float h = (float)env.ScreenHeight;
 
-			infoFont = new Font("ＭＳ ゴシック", (float)(h / 25),FontStyle.Bold);
-			logoFont = new Font("Impact", (float)(h / 20),FontStyle.Bold);
-			smallFont = new Font("ＭＳ ゴシック", (float)(h/35),FontStyle.Bold);
+			infoFont = new Font("ＭＳ ゴシック", h / 25,FontStyle.Bold);
+			logoFont = new Font("Impact", h / 20,FontStyle.Bold);
+			smallFont = new Font("ＭＳ ゴシック", h / 35,FontStyle.Bold);
 		}
 
 		public void init() 

@@ -39,7 +39,7 @@ namespace mylib {
 		}
 
 		private void initFont() {
-			double sw=manager.ScreenWidth , sh=manager.ScreenHeight;
+			double sh=manager.ScreenHeight;
 			infoFont = new System.Drawing.Font("ＭＳ ゴシック",(float)sh/20,FontStyle.Bold );
 			logoFont = new System.Drawing.Font("ＭＳ ゴシック",(float)sh/15,FontStyle.Bold );
 

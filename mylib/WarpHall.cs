@@ -32,7 +32,7 @@ namespace mylib {
 			charSpriteHeight=16;
 
 			// The character code picks both the facing direction and the offset inside the block.
-			mode=(int)charCode;
+			mode=charCode;
 			switch(mode) {
 				case 241:
 					//levelWarp 

@@ -280,8 +280,7 @@ namespace mylib
 				// The test actions that change the stage or damage the player run only when
 				// env.Mode is 0.
 				case  46: if(env.Mode!=0) break;
-						MCharacter p2 = env.GetPlayerObject();
-						p2.Damage(null);
+						env.GetPlayerObject().Damage(null);
 						break;
 				case  80:
 						MCharacter p = env.GetPlayerObject();
@@ -295,25 +294,21 @@ namespace mylib
 						env.SetXYPointObject(p3.X+env.BlockWidth,p3.Y, 0x7f);
 						break;
 				case  79:
-						Player p4 = env.GetPlayerObject();
-						p4.Axe();
+						env.GetPlayerObject().Axe();
 						break;
 				case  73:
-						MCharacter p5 = env.GetPlayerObject();
-						p5.GetItem(3);
+						env.GetPlayerObject().GetItem(3);
 						break;
 				case  85:
-						MCharacter p6 = env.GetPlayerObject();
-						p6.GetItem(5);
+						env.GetPlayerObject().GetItem(5);
 						break;
 				case  70:
-						Player p7 = (Player)env.GetPlayerObject();
+						Player p7 = env.GetPlayerObject();
 						p7.ActionMode = ActionMode.Fly;
 						env.CreateMessage("I can fly!", p7.X+p7.Width, p7.Y);
 						break;
 				case  82:
-						Player p8 = (Player)env.GetPlayerObject();
-						p8.ActionMode = ActionMode.Run;
+						env.GetPlayerObject().ActionMode = ActionMode.Run;
 						break;
 				case  84:
 						env.Mozaic = 50;

@@ -324,8 +324,7 @@ namespace mylib {
 		charSpriteHeight = (int)Math.Round(manager.BlockHeight); 
 		//-- bit map image selection
 		Visible = true; 
-		string fn = manager.GetBlockImageName(option);
-		sprite.BitmapImageName = fn; 
+		sprite.BitmapImageName = manager.GetBlockImageName(option); 
 		mind = mylib.Mind.Upper;
 		SetSize(); 
 		// cSprX is added after SetSize, which presumably computes it. Swapping these two lines
@@ -492,11 +491,9 @@ namespace mylib {
 			if (obj.Star) { obj.GetStarBonus(); obj.GetScore(score); Kill(KillMode.Star); 
 			} 
 			else { 
-				bool  step; 
-				step = stepCollision(obj); 
 				// The enemy is squashed only when registPress is negative. With registPress of 0,
 				// a stomp neither kills nor damages.
-				if ( step && registPress <=0 ) { 
+				if ( stepCollision(obj) && registPress <=0 ) { 
 					if ( registPress < 0 ) {
 						Kill(KillMode.Press); 
 						obj.StepEnemy(this); 
