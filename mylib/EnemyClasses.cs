@@ -90,9 +90,9 @@ namespace mylib
 
 			// Spawning a second boss chains the existing one as a slave, and killing this boss
 			// also kills that slave.
-			MCharacter tmp_boss = manager.GetBoss();
-			if( tmp_boss != null ){
-				slave = tmp_boss;		// 2004/05/02
+			MCharacter oldBoss = manager.GetBoss();
+			if( oldBoss != null ){
+				slave = oldBoss;		// 2004/05/02
 				slave.SetMaster( this );
 			}
 			// The manager keeps only the newest boss; the previous one stays reachable only
@@ -424,14 +424,14 @@ namespace mylib
 
 			innerTimer+=1;
 
-			int ei = manager.CheckScreen( this );
-			int leftNoseScrolls = manager.CheckScreen( firstX, firstY, charBodyWidth, charBodyHeight );
+			int screenCheck = manager.CheckScreen( this );
+			int spawnCheck = manager.CheckScreen( firstX, firstY, charBodyWidth, charBodyHeight );
 			Player player = manager.GetPlayerObject( 0 );
 
 			if( sleepCounter==0 ){
 				// After sleeping, the rider reappears at its spawn column only if that spot is off
 				// screen; if the spawn point is visible it is removed for good.
-				if( leftNoseScrolls < 0 ){
+				if( spawnCheck < 0 ){
 					x = firstX;
 					MoveTo( x, y );
 					Visible = true;
@@ -453,7 +453,7 @@ namespace mylib
 			if( firstX < player.X ){
 				xMove = -8;
 			}
-			if( ei < 0 ){
+			if( screenCheck < 0 ){
 				// Off screen the rider moves ten times faster so it catches up with the view
 				// quickly.
 				x += xMove * 10;
@@ -1075,16 +1075,16 @@ namespace mylib
 	public class ObjGroup
 	{
 
-		ArrayList vc;
+		ArrayList members;
 		ArrayList ret;
-		ArrayList tmp;
+		ArrayList dead;
 
 		private void InitBlock()
 		{
 
-			vc = new ArrayList();
+			members = new ArrayList();
 			ret = new ArrayList();
-			tmp = new ArrayList();
+			dead = new ArrayList();
 		}
 		//
 		//
@@ -1099,8 +1099,8 @@ namespace mylib
 		public bool Add( MCharacter cc )
 		{
 
-			if( vc.Contains( cc ) == true ){ return false; }
-			vc.Add( cc );
+			if( members.Contains( cc ) == true ){ return false; }
+			members.Add( cc );
 			cc.SetGroup( this );
 			return true;
 		}
@@ -1110,8 +1110,8 @@ namespace mylib
 		public bool Remove( MCharacter cc )
 		{
 
-			if( vc.Contains( cc ) == false ){ return false; }
-			vc.Remove( cc );
+			if( members.Contains( cc ) == false ){ return false; }
+			members.Remove( cc );
 			return true;
 		}
 		//
@@ -1120,10 +1120,10 @@ namespace mylib
 		public bool Clear()
 		{
 
-			IEnumerator i = vc.GetEnumerator();
-			// Killing a member may remove it from vc, and an ArrayList enumerator then throws; the
+			IEnumerator i = members.GetEnumerator();
+			// Killing a member may remove it from the list, and an ArrayList enumerator then throws; the
 			// count test only stops the loop once the list is empty.
-			while( i.MoveNext() == true && vc.Count > 0 ){
+			while( i.MoveNext() == true && members.Count > 0 ){
 				MCharacter mc = (MCharacter)i.Current;
 				if( mc.Alive >= 0 ){
 					mc.Kill();
@@ -1131,9 +1131,9 @@ namespace mylib
 			}
 
 
-			vc.Clear();
+			members.Clear();
 			ret.Clear();
-			tmp.Clear();
+			dead.Clear();
 			return true;
 		}
 		//
@@ -1142,8 +1142,8 @@ namespace mylib
 		public void DrawEntry()
 		{
 
-			IEnumerator i = vc.GetEnumerator();
-			while( i.MoveNext() == true && vc.Count != 0 ){
+			IEnumerator i = members.GetEnumerator();
+			while( i.MoveNext() == true && members.Count != 0 ){
 				MCharacter mc = (MCharacter)i.Current;
 				if( mc.Alive > 0 ){
 					mc.DrawEntry();
@@ -1153,23 +1153,23 @@ namespace mylib
 
 		public void check()
 		{
-			foreach( object i in tmp ){
-				if( vc.Contains( i ) == true ){
-					vc.Remove( i );
+			foreach( object i in dead ){
+				if( members.Contains( i ) == true ){
+					members.Remove( i );
 				}
 			}
-			tmp.Clear();
+			dead.Clear();
 		}
 
 		public void Action()
 		{
 			try{
-				// Dead members are only collected in tmp during the pass and removed by check
+				// Dead members are only collected in dead during the pass and removed by check
 				// afterwards, so indexes stay valid while the list is walked.
-				for( int i = 0 ; i < vc.Count ; ++i ){
-					MCharacter mc = (MCharacter)vc[i];
+				for( int i = 0 ; i < members.Count ; ++i ){
+					MCharacter mc = (MCharacter)members[i];
 					if( mc.Alive < 0 ){
-						tmp.Add( mc );
+						dead.Add( mc );
 						continue;
 					}
 					if( mc.Action() == true ){
@@ -1194,7 +1194,7 @@ namespace mylib
 			// The same ret list is reused on every call, so the result is valid only until the
 			// next Collision call.
 			ret.Clear();
-			IEnumerator i = vc.GetEnumerator();
+			IEnumerator i = members.GetEnumerator();
 			while( i.MoveNext() == true ){
 				MCharacter mc = (MCharacter)i.Current;
 				if( mc != m && mc.Alive >= 0 && mc.Collision(m) == true ){
@@ -1514,7 +1514,7 @@ namespace mylib
 		//
 		//
 		//
-		public void Draw( System.Drawing.Graphics g, int x2, int y2, int x3, int y3)
+		public void Draw( System.Drawing.Graphics g, int x, int y, int width, int height)
 		{
 			// With a mosaic above 1 the frame is shrunk into the buffer by that factor, then
 			// stretched back with nearest-neighbour sampling; for example 640 by 480 at factor 4
@@ -1524,13 +1524,13 @@ namespace mylib
 				int ww = (int)Math.Round(w/ms);
 				int hh = (int)Math.Round(h/ms);
 				// 描画先の位置,大きさ
-				rect1.X = x2; rect1.Y = y2; rect1.Width = x3; rect1.Height = y3;
+				rect1.X = x; rect1.Y = y; rect1.Width = width; rect1.Height = height;
 				// 縮小後の大きさ
 				rect2.Width = ww; rect2.Height = hh;
 				gt.DrawImage( img, rect2, rect3, unit );
 				g.DrawImage( buf, rect1, rect2, unit );
 			}else{
-				rect1.X = x2; rect1.Y = y2; rect1.Width = x3; rect1.Height = y3;
+				rect1.X = x; rect1.Y = y; rect1.Width = width; rect1.Height = height;
 				g.DrawImage( img, rect1, rect3, unit );
 			}
 		}

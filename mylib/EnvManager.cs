@@ -1722,7 +1722,7 @@ namespace mylib {
 			double sr = sl + virtualWidth;
 
 			Player pl = GetPlayerObject(0);
-			int message = dir[M(dir.Length)];
+			int side = dir[M(dir.Length)];
 			double yy = pl.Y;
 
 			int livemax = EnemyParameter.LiveCannonMax;
@@ -1736,12 +1736,12 @@ namespace mylib {
 
 			//BulletBillCaller
 			if (code == 138) {
-				x = message == -1 ? (sr+50) : (sl-82);
+				x = side == -1 ? (sr+50) : (sl-82);
 				// Spawns within three blocks above or below the player's row, snapped down to a
 				// block boundary. With blockHeight 64 and M(6)-3 in -3..2, the offset is -192..128
 				// pixels before snapping.
 				y = Math.Floor((yy + (M(6)-3) * blockHeight) / blockHeight) * blockHeight;//0-3*64=-192へ
-				return CreateEnemy(138, x, y, message);
+				return CreateEnemy(138, x, y, side);
 			}
 			if (code == 4236) {
 				int n = M(100);
@@ -1753,23 +1753,23 @@ namespace mylib {
 			}
 			//Watergun
 			if (code == 140 || code == 142) {
-				x = message == -1 ? (sr) : (sl-32);
+				x = side == -1 ? (sr) : (sl-32);
 				y = M(virtualHeight*0.8) + scrollTop + virtualHeight*0.1;
-				return CreateEnemy(code, x, y, message);
+				return CreateEnemy(code, x, y, side);
 				
 			}
 			//TobiUo
 			if (code == 141) {
-				int mmm = M(virtualWidth/2);
+				int offset = M(virtualWidth/2);
 				double cx = 0;
-				if (message > 0) {
-					cx = mmm + scrollLeft - virtualWidth*0.25;
+				if (side > 0) {
+					cx = offset + scrollLeft - virtualWidth*0.25;
 				}
 				else {
-					cx = mmm + scrollLeft + virtualWidth*0.75;
+					cx = offset + scrollLeft + virtualWidth*0.75;
 				}
 				double cy = scrollTop + virtualHeight - 3;
-				return CreateEnemy(141, cx, cy, message);
+				return CreateEnemy(141, cx, cy, side);
 			}
 			if (code == 4272) {
 				x = sr + 50;

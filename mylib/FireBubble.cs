@@ -80,22 +80,22 @@ namespace mylib
             Z = 99;
 
             // Simulates one leap to find its height: speed rises from -40.1 by 2 each frame and
-            // tmp adds up the moves (a negative sum).
+            // rise adds up the moves (a negative sum).
             double yadd = yAccel;
-            double counter = -yJump;
-            double tmp = 0;
+            double speed = -yJump;
+            double rise = 0;
             for (int i = 0; i < 100; i++)
             {
-                counter += yadd;
-                tmp += counter;
-                if (counter >= 0)
+                speed += yadd;
+                rise += speed;
+                if (speed >= 0)
                 {
                     break;
                 }
             }
             // Subtracting the negative sum lowers the rest position by the leap height, so the
             // bubble tops out near topY.
-            y -= tmp;
+            y -= rise;
             bottomY = y;
             SetSize();
         }

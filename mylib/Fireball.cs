@@ -251,21 +251,21 @@ namespace mylib
 			}
 			double tx = x + charBodyWidth / 2;
 
-			int mm = manager.GetXYPointObject(tx, y + charBodyHeight * 0.5);
-			if (manager.CheckWallBlock(mm) > 0 ) 
+			int middleBlock = manager.GetXYPointObject(tx, y + charBodyHeight * 0.5);
+			if (manager.CheckWallBlock(middleBlock) > 0 ) 
 			{
 				Kill(1);
 				return false;
 			}
 
-			int floorBlock = manager.GetXYPointObject(tx, y -1);
+			int upperBlock = manager.GetXYPointObject(tx, y -1);
 
-			int mmm2 = manager.GetXYPointObject(tx,y + manager.BlockHeight);
+			int belowBlock = manager.GetXYPointObject(tx,y + manager.BlockHeight);
 
 
 			// Falling onto a floor block within a body height of its top snaps the fireball just
 			// above the block and bounces it up by yJump.
-			if (yMove > 0 && manager.CheckFloorBlock(mmm2) > 0 && 
+			if (yMove > 0 && manager.CheckFloorBlock(belowBlock) > 0 && 
 				(y + yMove) % manager.BlockHeight > manager.BlockHeight - charBodyHeight) 
 			{
 				y = Math.Floor(y / manager.BlockHeight + 1 ) * manager.BlockHeight - charBodyHeight / 2 -1;
@@ -274,7 +274,7 @@ namespace mylib
 
 			// Meeting a block overhead while rising pushes the fireball down to the block's lower
 			// edge and starts it falling slowly.
-			if (yMove < yAccel && manager.CheckUpperBlock(floorBlock) > 0) 
+			if (yMove < yAccel && manager.CheckUpperBlock(upperBlock) > 0) 
 			{
 				y = Math.Floor((y-1)/manager.BlockHeight + 1) * manager.BlockHeight;
 				yMove = 0.1;

@@ -17,7 +17,7 @@ namespace mylib
 		
 		private int hatenaWait = 20;
 		
-		private bool mflag = false;
+		private bool taken = false;
 		
 		public GoldenAxe(StageManager E, double xx, double yy, int code, int option):base(E, xx, yy, code, option)
 		{
@@ -129,8 +129,8 @@ namespace mylib
 				// マリオ以外の攻撃は無視
 				return false;
 			}
-			// One pickup only. mflag stays set even though the animation later restarts.
-			if (mflag)
+			// One pickup only. taken stays set even though the animation later restarts.
+			if (taken)
 			{
 				// 1回取られた斧はもう取れない
 				return false;
@@ -144,7 +144,7 @@ namespace mylib
 			animateCounter = animateCounterStart;
 			animateFlag = true;
 			xm = x;
-			mflag = true;
+			taken = true;
 			
 			SetMaster(m);
 			

@@ -119,10 +119,10 @@ namespace mylib
 
 			// 方向性
 
-			Player master = manager.GetPlayerObject(0);
+			Player player = manager.GetPlayerObject(0);
 
 			// Always face the first player, whichever way it is walking.
-			hFace = (master.X > x) ? 1 : -1;
+			hFace = (player.X > x) ? 1 : -1;
 			if (innerTimer > EnemyParameter.HammerBaki_dashStart)
 				xMove = hFace * 6;
 

@@ -330,10 +330,10 @@ namespace mylib
 		{
 			// Texture sides are rounded up to a power of two; the transparent padding keeps the
 			// unused area invisible.
-			Bitmap Bitmap = new
+			Bitmap padded = new
 			Bitmap(size2X(srcBitmap.Width), size2X(srcBitmap.Height));
 
-			Graphics g = Graphics.FromImage(Bitmap);
+			Graphics g = Graphics.FromImage(padded);
 			g.Clear(Color.FromArgb(0, 0, 0, 0));
 
 			rect1.Width = srcBitmap.Width;
@@ -345,8 +345,8 @@ namespace mylib
 			g.Dispose();
 
 			// The texture holds its own copy, so the padded bitmap is released.
-			Texture t = Texture.FromBitmap(device, Bitmap, 0, Pool.Managed);
-			Bitmap.Dispose();
+			Texture t = Texture.FromBitmap(device, padded, 0, Pool.Managed);
+			padded.Dispose();
 			return t;
 		}
 		private void OnFrameChanged(Object o, EventArgs e)

@@ -163,9 +163,9 @@ namespace mylib
 			
 			if (charCode == itemFlower)
 			{
-				MCharacter master = manager.GetPlayerObject(0);
+				MCharacter player = manager.GetPlayerObject(0);
 
-				if (x < master.X)
+				if (x < player.X)
 					HFace = 1;
 				else
 					HFace = -1;

@@ -215,8 +215,6 @@ namespace mylib
 		{
 			x = state.X;
 			y = state.Y;
-			Object p = state.GetPointOfView();
-			
 			byte[] b = state.GetButtons() ;
 			for(int i=0;i<b.Length;++i){
 				// Buttons past the 100-slot array are dropped rather than overflowing it.

@@ -63,34 +63,34 @@ namespace mylib
 
 			innerTimer++;
 
-			Player master = manager.GetPlayerObject(0);
+			Player player = manager.GetPlayerObject(0);
 
 			// A new catch starts only after the previous squash has finished.
 			if (catching == false && animateCounter <= 0)
 			{
-				if (Collision(master))
+				if (Collision(player))
 				{
-					if (stepCollision(master))
+					if (stepCollision(player))
 					{
 						animateCounter = aCounterStart;
 						catching = true;
-						master.ResetJumpBonus();
+						player.ResetJumpBonus();
 					}
 					else
 					{
 						// A side contact pushes the player out to the nearer side and cancels
 						// movement into the block.
-						if (master.X + master.Width / 2 > x + charBodyWidth / 2)
+						if (player.X + player.Width / 2 > x + charBodyWidth / 2)
 						{
-							master.X = x + charBodyWidth;
-							if (master.XMove < 0)
-								master.XMove = 0;
+							player.X = x + charBodyWidth;
+							if (player.XMove < 0)
+								player.XMove = 0;
 						}
 						else
 						{
-							master.X = x - master.Width;
-							if (master.XMove > 0)
-								master.XMove = 0;
+							player.X = x - player.Width;
+							if (player.XMove > 0)
+								player.XMove = 0;
 						}
 						catching = false;
 					}
@@ -112,17 +112,17 @@ namespace mylib
 				if (s > 3)
 					s = 3;
 
-				int vory = s * s * 5;
-				charSpriteHeight = charBodyHeight - vory;
+				int squash = s * s * 5;
+				charSpriteHeight = charBodyHeight - squash;
 				SetSize();
 
 				if (catching)
 				{
 					// The launch strength grows with the squash, for example s=3 gives
 					// 10.1+36=46.1.
-					double py = 10.1 + 9 * (s + 1);
+					double jump = 10.1 + 9 * (s + 1);
 
-					master.CatchJumpBlock(this, py);
+					player.CatchJumpBlock(this, jump);
 				}
 			}
 
@@ -131,7 +131,7 @@ namespace mylib
 			if (animateCounter == 0)
 			{
 				if (catching)
-					master.ReleaseJumpBlock(this);
+					player.ReleaseJumpBlock(this);
 
 				charSpriteHeight = charBodyHeight;
 				SetSize();

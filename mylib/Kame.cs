@@ -250,16 +250,16 @@ namespace mylib
 		}
 
 		// Each chained kick raises the bonus tier; 999999 marks an extra life instead of points.
-		int bouns = master.GetBonus(kickBonus++);
-		if (bouns == 999999)
+		int bonus = master.GetBonus(kickBonus++);
+		if (bonus == 999999)
 		{
 			manager.CreateMessage("+ 1GET +", x, y);
 		}
 		else
 		{
-			manager.CreateMessage("" + bouns, x, y);
+			manager.CreateMessage("" + bonus, x, y);
 		}
-		return bouns;
+		return bonus;
 	} // ^^^ GetKickBonus ^^^
 
   	public override bool OnCollision(MCharacter obj)
@@ -339,7 +339,7 @@ namespace mylib
 				else if (ghostCounter <= 0)
 				{
 					// Checked before the mode switch so a stomp on a walker is detected.
-					bool msc = stepCollision(obj);
+					bool stepped = stepCollision(obj);
 					if (kameMode == kameSleep)
 					{
 						// ビリヤードばあっつ
@@ -367,7 +367,7 @@ namespace mylib
 						// kicked.
 						ghostCounter = ghostCounterStart;
 					}
-					else if (msc)
+					else if (stepped)
 					{
 						// クリボダメージブースト
 						ghostCounter = 4;

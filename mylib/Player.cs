@@ -14,11 +14,11 @@ namespace mylib {
 		public event PlayerDamageHandler PlayerDamage {
 			[MethodImpl (MethodImplOptions.Synchronized)]
 			add {
-				t += value;
+				playerDamage += value;
 			}
 			[MethodImpl (MethodImplOptions.Synchronized)]
 			remove {
-				t -= value;
+				playerDamage -= value;
 			}
 		}
 
@@ -126,7 +126,7 @@ namespace mylib {
 		private GameEventManager evManager;
 
 		//// PlayerDamage Event
-		private PlayerDamageHandler t;
+		private PlayerDamageHandler playerDamage;
 
 		//
 		// constructor
@@ -1000,10 +1000,10 @@ namespace mylib {
 
 				// Water stream codes: 1 pushes left 2 px, 2 pushes right 2 px, 3 sinks 3.5 px; the
 				// camera offset follows the horizontal pushes so the view moves with the player.
-				int tt = manager.CheckWaterStream (objIDMiddle);
+				int stream = manager.CheckWaterStream (objIDMiddle);
 				
-				if (tt > 0) {
-					switch (tt) {
+				if (stream > 0) {
+					switch (stream) {
 					case 1:
 						x -= 2;
 						xCameraControl -= 2;
@@ -1116,10 +1116,10 @@ namespace mylib {
 					x -= 4 * hFace;
 				}
 
-				int tt = manager.CheckWaterStream (objIDCC);
+				int stream = manager.CheckWaterStream (objIDCC);
 				
-				if (tt > 0) {
-					switch (tt) {
+				if (stream > 0) {
+					switch (stream) {
 					case 1:
 						x -= 2;
 						xCameraControl -= 2;
@@ -1655,12 +1655,12 @@ namespace mylib {
 			}
 			if (mode == 0) {
 				SetAnimateMode (11);
-				// Handlers must be subscribed before any damage: t is invoked with no null check.
-				t.Invoke (0, m);
+				// Handlers must be subscribed before any damage: playerDamage is invoked with no null check.
+				playerDamage.Invoke (0, m);
 				return 0;	//die
 			} else {
 				SetMode (12, true);
-				t.Invoke (1, m);
+				playerDamage.Invoke (1, m);
 				return 1;	//Damage
 			}
 		}

@@ -259,7 +259,7 @@ namespace mylib
 
 			if (mode == TextMode)
 			{
-				Color brush = drawBrush != null ? drawColor : defaultColor;
+				Color color = drawBrush != null ? drawColor : defaultColor;
 				if (dxFont == null) 
 				{
 					dxFont = new Microsoft.DirectX.Direct3D.Font(manager.DxDevice, defaultFont);
@@ -268,7 +268,7 @@ namespace mylib
 				point.Y = (int)Math.Round(pdy);
 				scaleMatrix.Scale(1,1,0);
 				dxSprite.Transform = scaleMatrix;
-				dxFont.DrawText(dxSprite,text,point,brush);
+				dxFont.DrawText(dxSprite,text,point,color);
 			}
 			else if (mode == RectMode)
 			{

@@ -16,10 +16,10 @@ namespace mylib
 
 		Sprite  logo;
 		Player pl;
-		MCharacter mm;
-		MCharacter mm2;
-		MCharacter mm3;
-		MCharacter mm4;
+		MCharacter prompt;
+		MCharacter jumpHelp;
+		MCharacter dashHelp;
+		MCharacter credit;
 
 		public int Mozaic { get { return mozaic; } }
 
@@ -110,20 +110,20 @@ namespace mylib
 			env.SetVirtualScreenSize(512,424);
 			env.CreateStageObjects();
 			
-			mm = env.CenterMessage("PRESS ANY BUTTON",430,3000,logoFont);
-			mm.XMove = xMove;
-			mm.Y = 350;
+			prompt = env.CenterMessage("PRESS ANY BUTTON",430,3000,logoFont);
+			prompt.XMove = xMove;
+			prompt.Y = 350;
 			
-			mm2 = env.CenterMessage("[X] or [SHIFT] or [SPACE] - ジャンプ",440,3000,infoFont);
-			mm2.XMove = xMove;
-			mm2.Y = 250;
+			jumpHelp = env.CenterMessage("[X] or [SHIFT] or [SPACE] - ジャンプ",440,3000,infoFont);
+			jumpHelp.XMove = xMove;
+			jumpHelp.Y = 250;
 					
-			mm3 = env.CenterMessage("[C] or [Z] or [CTRL] - ダッシュ＆ファイアー",440,3000,infoFont);
-			mm3.XMove = xMove;
-			mm3.Y = 300;
+			dashHelp = env.CenterMessage("[C] or [Z] or [CTRL] - ダッシュ＆ファイアー",440,3000,infoFont);
+			dashHelp.XMove = xMove;
+			dashHelp.Y = 300;
 
-			mm4 = env.CenterMessage("（ ´∀｀）2004 - Hanako Yamada <hanako@game-author.example> 山田 花子",400,3000,smallFont);
-			mm4.XMove = xMove;
+			credit = env.CenterMessage("（ ´∀｀）2004 - Hanako Yamada <hanako@game-author.example> 山田 花子",400,3000,smallFont);
+			credit.XMove = xMove;
 
 			logo.SetSize(384,170);
 
@@ -163,7 +163,7 @@ namespace mylib
 			}
 
 			// The prompt blinks: visible 15 frames out of every 30.
-			mm.Visible =  innerTimer % 30 < 15;
+			prompt.Visible =  innerTimer % 30 < 15;
 
 			// The hidden player is kept centred on screen so enemies spawn around the view.
 			pl.X = env.ScrollLeft + env.VirtualWidth / 2;

@@ -112,7 +112,7 @@ namespace mylib {
 			manager.Mode=1;
 			waitTimer=tm;
 			mozaic=0;
-			nextMode=WaitScreen.Info;
+			nextMode=EnvManager.Title;
 			// The earlier mozaic=0 is overwritten here, so the logo always starts at 50 and
 			// drawLogo counts it down one per frame.
 			mozaic=50;
@@ -210,8 +210,8 @@ namespace mylib {
 			manager.Mode=1;
 			waitTimer=tm;
 			mozaic=5;
-			// After game over, a press or timeout leads to the stage intro screen.
-			nextMode=Info;
+			// After game over, a press or timeout leads back to the title.
+			nextMode=EnvManager.Title;
 		}
 
 		private int actGameover() {

@@ -287,11 +287,11 @@ namespace mylib
 						env.DBGn(" Player x="+p.X+" y="+p.Y);
 						break;
 				case  76:
-						MCharacter p3 = env.GetPlayerObject();
+						MCharacter player = env.GetPlayerObject();
 						if(env.Mode!=0) break;
 						// Writes block 0x7f at the player's position and one block to the right.
-						env.SetXYPointObject(p3.X,p3.Y, 0x7f);
-						env.SetXYPointObject(p3.X+env.BlockWidth,p3.Y, 0x7f);
+						env.SetXYPointObject(player.X,player.Y, 0x7f);
+						env.SetXYPointObject(player.X+env.BlockWidth,player.Y, 0x7f);
 						break;
 				case  79:
 						env.GetPlayerObject().Axe();
@@ -303,9 +303,9 @@ namespace mylib
 						env.GetPlayerObject().GetItem(5);
 						break;
 				case  70:
-						Player p7 = env.GetPlayerObject();
-						p7.ActionMode = ActionMode.Fly;
-						env.CreateMessage("I can fly!", p7.X+p7.Width, p7.Y);
+						Player flyer = env.GetPlayerObject();
+						flyer.ActionMode = ActionMode.Fly;
+						env.CreateMessage("I can fly!", flyer.X+flyer.Width, flyer.Y);
 						break;
 				case  82:
 						env.GetPlayerObject().ActionMode = ActionMode.Run;
