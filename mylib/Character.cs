@@ -91,8 +91,8 @@ namespace mylib {
 			SetSize();
 
 			Visible = true;
-			// Placed at depth 101, then init lets subclasses adjust using the final position.
-			MoveTo(xx,yy, 101);
+			// Placed at depth BasicZ, then init lets subclasses adjust using the final position.
+			MoveTo(xx,yy, Zindex.BasicZ);
 			init(x,y,option);
 		}
 
@@ -596,13 +596,11 @@ namespace mylib {
 			x = baseX;
 			y = baseY;
 
-			double Z = 100;
-
 			if(scroll) {
-				// Parallax: z 50 moves by half the scroll amount, and z 100 does not follow it at
-				// all.
-				x += manager.ScrollLeft * (Z-z)/Z;
-				y += manager.ScrollTop * (Z-z)/Z;
+				// Parallax: z 50 moves by half the scroll amount, and the stage's z does not follow
+				// it at all.
+				x += manager.ScrollLeft * (Zindex.StageZ-z)/Zindex.StageZ;
+				y += manager.ScrollTop * (Zindex.StageZ-z)/Zindex.StageZ;
 			}
 
 			return true;

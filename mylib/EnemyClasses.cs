@@ -50,7 +50,7 @@ namespace mylib
 			score = 8000;
 			life = 5;
 
-			jumpRate = 150;
+			jumpRate = EnemyParameter.Kamezo_jumpRate;
 			jumpCounter = manager.M( jumpRate ) + 100;
 
 			hammerFlag = world >= EnemyParameter.Kamezo_hammerWorld;
@@ -152,10 +152,10 @@ namespace mylib
 					// The breath spawns in front of the head only when the boss is on screen; off
 					// screen CallEnemy is used instead, so lastBreath keeps pointing at the
 					// previous breath.
-					lastBreath = manager.CreateEnemy( 4272, headX-charHeadWidth, y, hFace );
+					lastBreath = manager.CreateEnemy( CharCode.KamezoBreath, headX-charHeadWidth, y, hFace );
 				}
 				else{
-					manager.CallEnemy( 4272 );
+					manager.CallEnemy( CharCode.KamezoBreath );
 				}
 				breathCounter  = manager.M(breathRate)+100;
 			}
@@ -174,7 +174,7 @@ namespace mylib
 					// frame, so a volley holds about six hammers before the counter is rearmed.
 					if( hammerCounter >-30 ){
 						if( hammerCounter%5==0){
-							MCharacter m = manager.CreateEnemy(4240,x,y,hFace);
+							MCharacter m = manager.CreateEnemy(CharCode.Hammer,x,y,hFace);
 							m.SetMaster(this);		// add 20040502  20050214
 						}
 					}
@@ -306,7 +306,7 @@ namespace mylib
 				// VFace; Fire keeps the current vertical speed instead of zeroing it.
 				case KillMode.Drop :
 					imgDie = imgWalk;
-					m = manager.CreateEffect(16385,x,y,0);
+					m = manager.CreateEffect(CharCode.DyingEffect,x,y,0);
 					m.SetMaster( this );
 					m.YMove = 0;
 					m.YAccel = yAccel;
@@ -314,7 +314,7 @@ namespace mylib
 					m.VFace = 1;
 					break;
 				case KillMode.Fire:
-					m2 = manager.CreateEffect(16385,x,y,0);
+					m2 = manager.CreateEffect(CharCode.DyingEffect,x,y,0);
 					m2.SetMaster( this );
 					m2.YMove = yMove;
 					m2.YAccel = yAccel;
@@ -475,7 +475,7 @@ namespace mylib
 					// Cannonballs are capped by a shared live count; when the cap is reached the
 					// counter is still rearmed, so the shot is skipped rather than delayed.
 					if( EnemyParameter.LiveCannonCnt < EnemyParameter.LiveCannonMax ){
-						manager.CreateEnemy( 4242, x, y, 0 );
+						manager.CreateEnemy( CharCode.Tamago, x, y, 0 );
 					}
 					attackCounter = manager.M(attackRate)+10;
 				}
@@ -515,7 +515,7 @@ namespace mylib
 			case KillMode.Kick :	// kick
 			case KillMode.Press :	// stomp
 				sleepCounter = sleepTime;
-				m = manager.CreateEffect(16385,x,y,0);
+				m = manager.CreateEffect(CharCode.DyingEffect,x,y,0);
 				m.SetMaster(this);
 				m.XMove = xMove;
 				x = -100;
@@ -577,7 +577,7 @@ namespace mylib
 			y = yy;
 			oldX = x;
 			oldY = y;
-			z = 115;
+			z = Zindex.LiftZ;
 			liftMode = 0;
 
 			score = 1000;
@@ -596,28 +596,28 @@ namespace mylib
 			imgDie = getImageID( "img/lift.gif" );
 
 			switch( charCode ){
-			case 224:
+			case CharCode.LiftUp:
 				xMove = 0;
 				yMove = -5;
 				xAccel = 0;
 				yAccel = 0;
 				liftMode = liftUp;
 				break;
-			case 225:
+			case CharCode.LiftDown:
 				xMove = 0;
 				yMove = 5;
 				xAccel = 0;
 				yAccel = 0;
 				liftMode = liftDown;
 				break;
-			case 226:
+			case CharCode.LiftLeft:
 				xMove = -5;
 				yMove = 0;
 				xAccel = 0;
 				yAccel = 0;
 				liftMode = liftLeft;
 				break;
-			case 232:
+			case CharCode.Kumo_Right:
 				imgWalk = getImageID( "img/kumolift.gif" );
 				imgDie = imgWalk;
 				// The cloud lift starts with autoMove -1, so it does not move until the player
@@ -629,14 +629,14 @@ namespace mylib
 				yAccel = 0;
 				liftMode = liftRight;
 				break;
-			case 227:
+			case CharCode.LiftRight:
 				xMove = 5;
 				yMove = 0;
 				xAccel = 0;
 				yAccel = 0;
 				liftMode = liftRight;
 				break;
-			case 228:
+			case CharCode.LiftFall:
 				xMove = 0;
 				yMove = 0;
 				xAccel = 0;
@@ -644,21 +644,21 @@ namespace mylib
 				ySpeedMax = 10;
 				liftMode = liftFall;
 				break;
-			case 229:
+			case CharCode.LiftRise:
 				xMove = 0;
 				yMove = 0;
 				xAccel = 0;
 				yAccel = -0.8;
 				liftMode = liftRise;
 				break;
-			case 230:
+			case CharCode.LiftUpDown:
 				xMove = 0;
 				yMove = 0;
 				xAccel = 0;
 				yAccel = 0.25;
 				liftMode = liftUpDown;
 				break;
-			case 231:
+			case CharCode.LiftLR:
 				xMove = 0;
 				yMove = 0;
 				xAccel = -0.3;
@@ -676,7 +676,7 @@ namespace mylib
 			charSpriteHeight = 32;
 			floorHeight = 8;
 
-			if( manager.GetStageMode() == 2 ){
+			if( manager.GetStageMode() == StageMode.Water ){
 				charBodyHeight = 24;
 				floorTop = (charBodyHeight - floorHeight) / 2;
 			}
@@ -895,7 +895,7 @@ namespace mylib
 		const int animax = 50;
 
 
-		int waitTop = 25;
+		int waitTop = EnemyParameter.MFlowerWaitTop;
 		// 上昇開始周期。
 
 
@@ -921,7 +921,7 @@ namespace mylib
 			string walk,die;
 
 
-			if( charCode == 137 ){
+			if( charCode == CharCode.PakkunRD ){
 				yMove *= 2;
 				waitTop /= 2;
 				ignoreTouch = true;
@@ -992,7 +992,7 @@ namespace mylib
 			}
 
 			// Cycle: a counter of zero or below means waiting, during which a nearby player holds
-			// it back by one frame each frame (except code 137). Counts 1 to animax-1 mean rising,
+			// it back by one frame each frame (except PakkunRD). Counts 1 to animax-1 mean rising,
 			// up to animax+waitTop means holding at the top, and beyond that means sinking, after
 			// which a random negative wait starts again.
 			if( animateCounter <= 0 ){
@@ -1250,7 +1250,7 @@ namespace mylib
 			charSpriteHeight = 38;
 
 			switch( charCode ){
-			case 132:
+			case CharCode.Pata:
 			default:
 				xMove = -3;
 				yMove = 0.1;
@@ -1259,7 +1259,7 @@ namespace mylib
 				yAccel = 1;
 
 				break;
-			case 133:
+			case CharCode.PataV:
 				xMove = 0;
 				yMove = 3.6;		// 1.2*3
 				xAccel = 0;
@@ -1272,7 +1272,7 @@ namespace mylib
 				checkStage = false;
 				hasGroupCollision = false;
 				break;
-			case 134:
+			case CharCode.PataH:
 				xMove = -3.6;
 				yMove = 0;
 				xAccel = -0.2;
@@ -1287,7 +1287,7 @@ namespace mylib
 
 			string walk = "img/PATAgrnR.gif";
 			string die = "img/KMGsleep.gif";
-			if( charCode == 133 || charCode == 134 ){
+			if( charCode == CharCode.PataV || charCode == CharCode.PataH ){
 				walk = "img/PATAredR.gif";
 				die = "img/KMGsleep.gif";
 			}
@@ -1316,8 +1316,8 @@ namespace mylib
 
 
 			switch( charCode ){
-			case 133:
-				// The code 133 flyer faces the player and bobs: its vertical acceleration reverses
+			case CharCode.PataV:
+				// The PataV flyer faces the player and bobs: its vertical acceleration reverses
 				// whenever speed reaches ySpeedMax.
 				hFace = x > player.X ? -1 : 1;
 				if( Math.Abs( yMove ) >= ySpeedMax ){
@@ -1326,7 +1326,7 @@ namespace mylib
 				break;
 
 
-			case 134:
+			case CharCode.PataH:
 				xMove += xAccel;
 				if( Math.Abs( xMove ) >= xSpeedMax ){
 					xAccel *= -1;
@@ -1334,7 +1334,7 @@ namespace mylib
 				break;
 
 
-			case 132:
+			case CharCode.Pata:
 				break;
 			}
 
@@ -1377,10 +1377,10 @@ namespace mylib
 						Visible = false;
 						obj.StepEnemy( this );
 						MCharacter shell;
-						if( charCode == 133 || charCode == 134 ){
-							shell = manager.CreateEnemy( 130, x, y+3, 0 );
+						if( charCode == CharCode.PataV || charCode == CharCode.PataH ){
+							shell = manager.CreateEnemy( CharCode.KameRD, x, y+3, 0 );
 						}else{
-							shell = manager.CreateEnemy( 129, x, y+3, 0 );
+							shell = manager.CreateEnemy( CharCode.KameGR, x, y+3, 0 );
 						}
 						// The shell is created before this flyer is killed and takes over its
 						// state through ConvertKame; returning false stops any other reaction to
@@ -1399,10 +1399,10 @@ namespace mylib
 
 
 					MCharacter m;
-					if( charCode == 132 || charCode == 133 ){
-						m = manager.CreateEnemy( charCode == 132 ? 129 : 130, x, y-3, 0 );	//yMove change 20050428
+					if( charCode == CharCode.Pata || charCode == CharCode.PataV ){
+						m = manager.CreateEnemy( charCode == CharCode.Pata ? CharCode.KameGR : CharCode.KameRD, x, y-3, 0 );	//yMove change 20050428
 					}else{
-						m = manager.CreateEnemy( 130, x, y-3, 0 );
+						m = manager.CreateEnemy( CharCode.KameRD, x, y-3, 0 );
 					}
 					Visible = false;
 					((Kame)m).ConvertKame( this, 1 );	// upmove is 1

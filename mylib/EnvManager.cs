@@ -11,7 +11,7 @@ namespace mylib {
 		StageManager, ScreenManager, ConsoleDebugger, GameEventManager {
 		private const int stageZPosition = 100;
 
-		static int timerDefault = 300;
+		static int timerDefault = GameConfig.DefaultGameTimer;
 
 		private bool drawing = false;
 		public bool Drawing {
@@ -158,7 +158,7 @@ namespace mylib {
 		}
 
 		// Game Timer Control
-		private int mode = 2;
+		private int mode = Title;
 		public int Mode {
 			get{
 				return mode;
@@ -629,7 +629,7 @@ namespace mylib {
 
 			p.Reset(0);
 			p.StopAnimate();
-			if (stageMode == 2)
+			if (stageMode == StageMode.Water)
 				p.ActionMode = ActionMode.Swim;
 			else
 				p.ActionMode = ActionMode.Run;
@@ -779,8 +779,8 @@ namespace mylib {
 			return -1;
 		}
 		public int EventDrop(Player p) {
-			if(stageMode == 4) {
-				throw new GameException(4, -1);
+			if(stageMode == StageMode.Heaven) {
+				throw new GameException(GameException.Warp, -1);
 			}
 			return -1;
 		}
@@ -827,7 +827,7 @@ namespace mylib {
 			return 4;
 		}
 		public int EventEventBlock(Player p, int block) {
-			if (block >= 109 && block <= 110) {
+			if (block >= Blocks.BarTop && block <= Blocks.Bar) {
                 p.GoalFlag();
 				return 1;
 			}   
@@ -841,8 +841,8 @@ namespace mylib {
 			// Hitting a block from below also collects a coin resting on the cell above it.
 			if ((block >= 16 && block <= 63) || block == 1 || block == 2) {
 				if (CheckCoin(GetXYPointObject(x, (y - blockHeight))) > 0) {
-					CreateEffect(16392, x, (y - blockHeight), 0);
-					p.GetItem(1);
+					CreateEffect(CharCode.BounceCoinEffect, x, (y - blockHeight), 0);
+					p.GetItem(ItemCode.Coin);
 					SetXYPointObject(x, (y - blockHeight), 0);
 				}
 			}
@@ -850,15 +850,15 @@ namespace mylib {
 			MCharacter m;
 			
 			if (block == 1 || block == 2) {
-				m = CreateObject(8192, x, y, block);// Bounce Bhockを生成
+				m = CreateObject(CharCode.BounceBlock, x, y, block);
 				m.SetMaster(p);
 				// In mode 0, block codes 1 and 2 only bounce. Any other mode breaks them for 50
 				// points and hides the bounce block.
-				if (p.Mode != 0) {
+				if (p.Mode != PlayerMode.Normal) {
 					SetXYPointObject(x, y, 0);
 					p.GetScore(50);
 					m.Visible = false;
-					CreateEffect (16389, x, y, block);
+					CreateEffect (CharCode.BrokenEffect, x, y, block);
 				}
 				return 1;
 			}
@@ -867,49 +867,49 @@ namespace mylib {
 				// Remainders 6 to 15 fall through and return -1.
 				switch(block % 16) {
 				case 0://１コイン
-					m = CreateObject(8192, x, y, block);// Bounce Bhockを生成
+					m = CreateObject(CharCode.BounceBlock, x, y, block);
 					m.SetMaster(p);
-					SetXYPointObject(x, y, 3);
-					CreateEffect (16392, x, y, 0);
-					p.GetItem(1);
+					SetXYPointObject(x, y, Blocks.Empty);
+					CreateEffect (CharCode.BounceCoinEffect, x, y, 0);
+					p.GetItem(ItemCode.Coin);
 					return 1;
 				case 1://キノコ
-					m = CreateObject(8192, x, y, block);// Bounce Bhockを生成
+					m = CreateObject(CharCode.BounceBlock, x, y, block);
 					m.SetMaster(p);
-					SetXYPointObject(x, y, 3);
-					if (p.Mode == 0)
-						CreateObject(12288, x, y, 0);// Mushrumを生成
+					SetXYPointObject(x, y, Blocks.Empty);
+					if (p.Mode == PlayerMode.Normal)
+						CreateObject(CharCode.Kinoko, x, y, 0);
 					else
-						CreateObject(12289, x, y, 0);// FlowerSeedを生成
+						CreateObject(CharCode.Flower, x, y, 0);
 					return 1;
-				case 2://プレミアムキノコ
-					m = CreateObject(8192, x, y, block);// Bounce Bhockを生成
+				case 2://スター
+					m = CreateObject(CharCode.BounceBlock, x, y, block);
 					m.SetMaster(p);
-					SetXYPointObject(x, y, 3);
-					CreateObject(12290, x, y, 0);// プレミアムキノコを生成
+					SetXYPointObject(x, y, Blocks.Empty);
+					CreateObject(CharCode.Star, x, y, 0);
 					return 1;
-				case 3://スター
-					m = CreateObject(8192, x, y, block);// Bounce Bhockを生成
+				case 3://1UP
+					m = CreateObject(CharCode.BounceBlock, x, y, block);
 					m.SetMaster(p);
-					SetXYPointObject(x, y, 3);
-					CreateObject(12291, x, y, 0);// スターを生成
+					SetXYPointObject(x, y, Blocks.Empty);
+					CreateObject(CharCode.Iget, x, y, 0);
 					return 1;
-				case 4://10UP
-					m = CreateObject(8192, x, y, block);// Bounce Bhockを生成
+				case 4://つた
+					m = CreateObject(CharCode.BounceBlock, x, y, block);
 					m.SetMaster(p);
-					SetXYPointObject(x, y, 3);
-					CreateObject(12292, x, y, 0);// 10UPキノコを生成
+					SetXYPointObject(x, y, Blocks.Empty);
+					CreateObject(CharCode.Tsuta, x, y, 0);
 					return 1;
 				case 5://10コイン
-					m = CreateObject(12293, x, y, block);
+					m = CreateObject(CharCode.TenCoin, x, y, block);
 					m.SetMaster(p);
-					m = CreateObject(8192, x, y, block);// Bounce Bhockを生成
+					m = CreateObject(CharCode.BounceBlock, x, y, block);
 					m.SetMaster(p);
 					// The ten-coin block writes its next state with WriteMode.Vram rather than
 					// All.
 					SetXYPointObject(x, y, 5, WriteMode.Vram);
-					CreateEffect (16392, x, y, 0);
-					p.GetItem(1);
+					CreateEffect (CharCode.BounceCoinEffect, x, y, 0);
+					p.GetItem(ItemCode.Coin);
 					return 1;
 				}
 			}
@@ -1001,9 +1001,9 @@ namespace mylib {
 					dxSprite.Begin (SpriteFlags.AlphaBlend);
 					// Sprites with Z below 100 are drawn behind the stage tiles, the rest in
 					// front.
-					zSorter.Draw(graphics, -9999, 100);
+					zSorter.Draw(graphics, -9999, stageZPosition);
 					gameStage.Draw(graphics);
-					zSorter.Draw(graphics, 100, 9999, true);
+					zSorter.Draw(graphics, stageZPosition, 9999, true);
 					dxSprite.End();
 					scoreBoard.Draw (graphics, maryo, hiScore);
 					render.EndScene(Filter.None);
@@ -1278,15 +1278,15 @@ namespace mylib {
 					}
 					DBG ("\n");
 					switch(e.Code1) {
-					case 2:
+					case GameException.Goal:
 						DBGn ("GameException:Goal!");
 						EventGoalBlock (maryo, e.Code2);
 						break;
-					case 3:
+					case GameException.Die:
 						DBGn ("GameException:Die!");
 						EventDie(maryo);
 						break;
-					case 4:
+					case GameException.Warp:
 						DBGn ("GameException:Warp! ID="+e.Code2+" "+lastStage.Count);
 						EventWarp(maryo, e.Code2);
 						break;
@@ -1298,8 +1298,8 @@ namespace mylib {
 				mozaic = wScreen.Mozaic;
 			}
 			else {
-				// Any return value other than 2 from the title screen starts a new game.
-				if (tScreen.Action (graphics) != 2) {
+				// Any return value other than Title from the title screen starts a new game.
+				if (tScreen.Action (graphics) != Title) {
 					GameStart ();
 				}
 			}
@@ -1399,64 +1399,64 @@ namespace mylib {
 			MCharacter m = dummyObject;
 			switch(code) {
 				// Enemy
-				case 192:
-				case 193:
-				case 194:
-				case 195:
+				case CharCode.FirebarR:
+				case CharCode.FirebarL:
+				case CharCode.FirebarLR:
+				case CharCode.FirebarLL:
 					return CreateEnemy(code, x, y, option);
-				case 200:
+				case CharCode.JumpBlock:
 					// JumpBlock
 					m = new JumpBlock(this, x, y, code, option);
 					break;
-				case 233:
+				case CharCode.BalanceLift:
 					m = new BalanceLift(this, x, y, code, option);
 					break;
-				case 224:
-				case 225:
-				case 226:
-				case 227:
-				case 228:
-				case 229:	
-				case 230:
-				case 231:
-				case 232:			//リフト
+				case CharCode.LiftUp:
+				case CharCode.LiftDown:
+				case CharCode.LiftLeft:
+				case CharCode.LiftRight:
+				case CharCode.LiftFall:
+				case CharCode.LiftRise:	
+				case CharCode.LiftUpDown:
+				case CharCode.LiftLR:
+				case CharCode.Kumo_Right:			//リフト
 					m = new Lift(this, x, y, code, option);
 					break;
 
-				case 241:
-				case 242:
-				case 243:
-				case 244:
-				case 20485:
+				case CharCode.DokanUp:
+				case CharCode.DokanDown:
+				case CharCode.DokanLeft:
+				case CharCode.DokanRight:
+				case CharCode.TsutaUp:
 					m = new WarpHall(this, x, y, code, option);
 					break;
 
-				case 12288:
-				case 12289:
-				case 12290:
-				case 12291:
-				case 12292:
+				case CharCode.Kinoko:
+				case CharCode.Flower:
+				case CharCode.Star:
+				case CharCode.Iget:
+				case CharCode.Tsuta:
 					// Code"3" Means Items
 					m = new Item(this, x, y, code, option);
 					break;
-				case 12293:
+				case CharCode.TenCoin:
                     		m = new TenCoinBlock(this, x, y, code, option);
 					break;
-				case 8192:
+				case CharCode.BounceBlock:
 					// Code"2" Means Upper Block
                 		m = new BounceBlock(this, x, y, code, option);
 					break;
 				//ゴールデンアクス
-				case 240:
+				case CharCode.GoldenAxe:
 					m = new GoldenAxe(this, x, y, code, option);
 					break;
 				//キャッスルフラッグ
-				case 202:
-				case 203:
+				case CharCode.Castle:
+				case CharCode.CastleExcellent:
 					m = new Castle(this, x, y, code, option);
 					break;
 				//プリンセス
-				case 204:
+				case CharCode.Princess:
 					m = new Princess(this, x, y, code, option);
 					break;
 				default:
@@ -1474,65 +1474,65 @@ namespace mylib {
 		}	
 		public MCharacter CreateEnemy(int code, double x, double y, int option, ObjGroup group) {
 			MCharacter m = dummyObject;
-			// In ura mode code 128 is replaced by 131, and every created enemy moves twice as fast
+			// In ura mode Chubo is replaced by KameBK, and every created enemy moves twice as fast
 			// horizontally.
-			if (uraMode && code == 128) code = 131;
+			if (uraMode && code == CharCode.Chubo) code = CharCode.KameBK;
 			switch(code) {
-				case 128:
+				case CharCode.Chubo:
 				// Enemy
 					m = new Chubo(this, x, y, code, option);
 					break;
-				case 129:
-				case 130:
-				case 131:
+				case CharCode.KameGR:
+				case CharCode.KameRD:
+				case CharCode.KameBK:
 					m = new Kame(this, x, y, code, option);
 					break;
-				case 132:
-				case 133:
-				case 134:
+				case CharCode.Pata:
+				case CharCode.PataV:
+				case CharCode.PataH:
 					m = new Pata(this, x, y, code, option);
 					break;
-				case 136:
-				case 137:
+				case CharCode.PakkunGR:
+				case CharCode.PakkunRD:
 					m = new MonsterFlower(this, x, y, code, option);
 					break;
-				case 138:
-				case 140:
-				case 141:
-				case 142:
-				case 4242:
-				case 4272:
+				case CharCode.CannonBall:
+				case CharCode.Sakana:
+				case CharCode.Tobiuo:
+				case CharCode.Ika:
+				case CharCode.Tamago:
+				case CharCode.KamezoBreath:
 					m = new CannonBall(this, x, y, code, option);
 					break;
 
 				//Toge
-				case 135:
+				case CharCode.Toge:
 					m = new Toge(this, x, y, code, option);
 					break;
 				//Cannon
-				case 139:
+				case CharCode.Cannon:
 					m = new Cannon(this, x, y, code, option);
 					break;
-				case 144:
+				case CharCode.HammerBaki:
 					m = new HammerBaki(this, x, y, code, option);
 					break;
-				case 145:
+				case CharCode.Kumozo:
 					m = new Kumozo(this, x, y, code, option);
 					break;
 				//炎っぽいバブル
-				case 143:
+				case CharCode.FireBubble:
 					m = new FireBubble(this, x, y, code, option);
 					break;
-				case 176:
+				case CharCode.Kamezo:
 					m = new Kamezo(this, x, y, code, option);
 					break;
-				case 192: //火の棒
-				case 193:
-				case 194:
-				case 195:
+				case CharCode.FirebarR: //火の棒
+				case CharCode.FirebarL:
+				case CharCode.FirebarLR:
+				case CharCode.FirebarLL:
 					m = new FireBar(this, x, y, code, option);
 					break;
-				case 4240:
+				case CharCode.Hammer:
 					m = new Hammer(this, x, y, code, option);
 					break;
 				case 4241:
@@ -1557,7 +1557,7 @@ namespace mylib {
 			double by = Math.Floor(y/blockHeight) * blockHeight;
 			MCharacter m = dummyObject;
 			switch (code) {
-				case 16384:
+				case CharCode.ScoreEffect:
 					//Show Score
 					m =  new EffectObject(this, x, y, code, option);
 					if (m != null) {
@@ -1568,11 +1568,11 @@ namespace mylib {
 					}
 					break;
 					
-				case 16385:
+				case CharCode.DyingEffect:
 					//Shounen_Dying
 					m = new DyingCharacter(this, x, y, code, option);
 					break;
-				case 16392:
+				case CharCode.BounceCoinEffect:
 					// BlockSplash
 					m = new EffectObject(this, x, y, code, option);
 					if (m != null) {
@@ -1581,18 +1581,18 @@ namespace mylib {
 						m.YAccel = 4;
 						m.X=bx;
 						m.Y=by;
-						m.Sprite.BitmapImageName = this.GetBlockImageName(6);
-						m.Z = 101;
+						m.Sprite.BitmapImageName = this.GetBlockImageName(Blocks.Coin);
+						m.Z = Zindex.BasicZ;
 					}
 					break;
-				case 16388:
+				case CharCode.HanabiEffect:
 					// FIREWORKS
 					m = new EffectObject(this, x, y, code, option);
 					((EffectObject)m).ActionCnt = 10;
 					m.SetSize (32, 32);
 					m.Face = GetImageID ("img/hanabi.gif");
 					break;
-				case 16391:
+				case CharCode.AwaEffect:
 					// AWA
                     		m = new EffectObject(this, x, y, code, option);
 					((EffectObject)m).ActionCnt = 80;
@@ -1604,21 +1604,21 @@ namespace mylib {
 					m.Z = 90;
 					break;
 				
-				case 16387:
+				case CharCode.DustEffect:
 					// Star
 						m = CreateMessage ("★", x, y);
 						m.Sprite.Font = scoreFont;
 						m.Sprite.Color = Color.Yellow;
 						break;
-					case 16390:
+					case CharCode.BounceEffect:
 						// Connetion
 						m = new BounceBlock(this, x, y, code, option);
 						break;
-					case 16389:
+					case CharCode.BrokenEffect:
 						// Red-Connetion Breaking
 						m = new BrokenBlock(this, x, y, code, option);
 						break;
-					case 16393:
+					case CharCode.ShadowCharacterEffect:
 						// Shadow Character
 						m = new ShadowCharacter(this, x, y, code, option);
 						break;
@@ -1632,7 +1632,7 @@ namespace mylib {
 			return CreateMessage (x, y, str);
 		}
 		public MCharacter CreateMessage(double x, double y, string str) {
-			MCharacter m = CreateEffect(16384, x, y, 0);
+			MCharacter m = CreateEffect(CharCode.ScoreEffect, x, y, 0);
 			m.Sprite.Text = str;
 			return m;
 		}
@@ -1649,7 +1649,7 @@ namespace mylib {
 			double wt = graphics.MeasureString (str, font).Width/wx;
 			double x = scrollLeft + ((virtualWidth - wt)/2);
 			double yy = scrollTop +y;
-			EffectObject m = (EffectObject)CreateEffect(16384, x, yy, 0);
+			EffectObject m = (EffectObject)CreateEffect(CharCode.ScoreEffect, x, yy, 0);
 			m.Sprite.Text = str;
 
 			m.Sprite.Font = font;
@@ -1675,7 +1675,7 @@ namespace mylib {
 			if (goalFlag != null && CheckScreen(goalFlag) > 0) return;
 			MCharacter m = null;
 			//魚
-			if (gameStage.Sakanakana) CallEnemy(4236, 0, 0);
+			if (gameStage.Sakanakana) CallEnemy(CharCode.Sakanakana, 0, 0);
 			// The countdown is reset only when a spawn actually happened, so a turn refused by the
 			// live cap is retried on the next frame. The fish call above runs every frame and
 			// bypasses this countdown.
@@ -1683,10 +1683,10 @@ namespace mylib {
 				if (gameStage.RandomEnemy) {
 					m = CallEnemy (-1, 0, 0);
 				} else {
-					if (gameStage.KamezoBreath) m = CallEnemy (4272, 0, 0);
-					if (gameStage.Tobiuo) m = CallEnemy (141, 0, 0);
+					if (gameStage.KamezoBreath) m = CallEnemy (CharCode.KamezoBreath, 0, 0);
+					if (gameStage.Tobiuo) m = CallEnemy (CharCode.Tobiuo, 0, 0);
 					if (gameStage.CannonBall) {
-						m = CallEnemy (138, 0, 0);
+						m = CallEnemy (CharCode.CannonBall, 0, 0);
 					}
 				}
 				if (m != null) {
@@ -1702,19 +1702,19 @@ namespace mylib {
 		/*画面右端から敵キャラを呼び出す*/
 		public MCharacter CallEnemy(int code, double x, double y) {
 			int[] codelist = {
-				4272, 
-				138, 
-				4236, 
-				141, 
-				4272, 
-				138, 
-				4236, 
-				141, 
-				140, 
-				142
+				CharCode.KamezoBreath, 
+				CharCode.CannonBall, 
+				CharCode.Sakanakana, 
+				CharCode.Tobiuo, 
+				CharCode.KamezoBreath, 
+				CharCode.CannonBall, 
+				CharCode.Sakanakana, 
+				CharCode.Tobiuo, 
+				CharCode.Sakana, 
+				CharCode.Ika
 			};
 			// dir has 11 entries while codelist has 10; the chosen value is passed to the spawned
-			// enemy as its option and, for 138, 140 and 142, picks the spawn side: -1 spawns past
+			// enemy as its option and, for CannonBall, Sakana and Ika, picks the spawn side: -1 spawns past
 			// the right edge, anything else left of the view.
 			int[] dir = {1,-1,1,-1,1,1,-1,1,-1,-1,1};
 
@@ -1735,31 +1735,31 @@ namespace mylib {
 			}
 
 			//BulletBillCaller
-			if (code == 138) {
+			if (code == CharCode.CannonBall) {
 				x = side == -1 ? (sr+50) : (sl-82);
 				// Spawns within three blocks above or below the player's row, snapped down to a
 				// block boundary. With blockHeight 64 and M(6)-3 in -3..2, the offset is -192..128
 				// pixels before snapping.
 				y = Math.Floor((yy + (M(6)-3) * blockHeight) / blockHeight) * blockHeight;//0-3*64=-192へ
-				return CreateEnemy(138, x, y, side);
+				return CreateEnemy(CharCode.CannonBall, x, y, side);
 			}
-			if (code == 4236) {
+			if (code == CharCode.Sakanakana) {
 				int n = M(100);
-				// 142 is chosen when M(100) is above 65, about a third of the time, and 140
+				// Ika is chosen when M(100) is above 65, about a third of the time, and Sakana
 				// otherwise. The result can be null once the live cannon limit is reached.
-				MCharacter m = CallEnemy(n > 65 ? 142 : 140, x, y);
+				MCharacter m = CallEnemy(n > 65 ? CharCode.Ika : CharCode.Sakana, x, y);
 					m.ScreenDrop = true;
 				return m;
 			}
 			//Watergun
-			if (code == 140 || code == 142) {
+			if (code == CharCode.Sakana || code == CharCode.Ika) {
 				x = side == -1 ? (sr) : (sl-32);
 				y = M(virtualHeight*0.8) + scrollTop + virtualHeight*0.1;
 				return CreateEnemy(code, x, y, side);
 				
 			}
 			//TobiUo
-			if (code == 141) {
+			if (code == CharCode.Tobiuo) {
 				int offset = M(virtualWidth/2);
 				double cx = 0;
 				if (side > 0) {
@@ -1769,13 +1769,13 @@ namespace mylib {
 					cx = offset + scrollLeft + virtualWidth*0.75;
 				}
 				double cy = scrollTop + virtualHeight - 3;
-				return CreateEnemy(141, cx, cy, side);
+				return CreateEnemy(CharCode.Tobiuo, cx, cy, side);
 			}
-			if (code == 4272) {
+			if (code == CharCode.KamezoBreath) {
 				x = sr + 50;
 				y = yy + (M(4)-2)*blockHeight;
 				if (y < scrollTop) y = scrollTop;
-				return CreateEnemy(4272, x, y, 0);
+				return CreateEnemy(CharCode.KamezoBreath, x, y, 0);
 				
 			} int k = M(codelist.Length);
 			

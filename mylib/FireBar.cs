@@ -57,11 +57,11 @@ namespace mylib
             charSpriteWidth = charFireWidth * balls;
             charSpriteHeight = charFireHeight * balls;
 
-            if (charCode == 195 || charCode == 194)
+            if (charCode == CharCode.FirebarLL || charCode == CharCode.FirebarLR)
             {
                 // ビッグな奴ら
                 balls = 11;
-                // Codes 194 and 195 get 11 balls, but the box only doubles from the 6-ball size,
+                // FirebarLR and FirebarLL get 11 balls, but the box only doubles from the 6-ball size,
                 // to 192.
                 charSpriteWidth *= 2;
                 charSpriteHeight *= 2;
@@ -83,16 +83,16 @@ namespace mylib
             rotate = 0.1 + manager.M(360);
             rotR = EnemyParameter.FireBar_rotSpeed;
             
-            // 192 and 194 always turn one way and 193 and 195 the other, whatever the sign of the
+            // FirebarR and FirebarLR always turn one way and FirebarL and FirebarLL the other, whatever the sign of the
             // parameter.
             switch (charCode)
             {
-                case 192:
-                case 194:
+                case CharCode.FirebarR:
+                case CharCode.FirebarLR:
                     rotR = Math.Abs(rotR);
                     break;
-                case 193:
-                case 195:
+                case CharCode.FirebarL:
+                case CharCode.FirebarLL:
                     rotR = -Math.Abs(rotR);
                     break;
             }
@@ -113,7 +113,7 @@ namespace mylib
             rx = 0;
             // Step vector from one ball to the next, pointing straight up until Action runs.
             ry = -charBodyHeight;
-            manager.SetXYPointObject(x , y , 3);
+            manager.SetXYPointObject(x , y , Blocks.Empty);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace mylib
     class FireBubble : Chubo
     {
         /// <summary>ジャンプのタイミング</summary>
-        private int jumpRate = 40;
+        private int jumpRate = EnemyParameter.FireBubble_jumpRate;
         /// <summary>タイミング用カウンタ</summary>
         private int animateCounter = 0;
         
@@ -40,12 +40,12 @@ namespace mylib
             yMove = 0;
             // The extra 0.1 keeps the upward speed from reaching exactly zero in steps of 2, so
             // the arc never stalls at its top.
-            yJump = 40.1;
-            yAccel = 2;
+            yJump = EnemyParameter.FireBubble_yJump;
+            yAccel = EnemyParameter.FireBubble_yAccel;
 
             score = 800;
 
-            jumpRate = 40;
+            jumpRate = EnemyParameter.FireBubble_jumpRate;
             // A random negative start delays each bubble's first leap by up to jumpRate frames.
             animateCounter = -manager.M(jumpRate);
             

@@ -27,14 +27,14 @@ namespace mylib
 			}
 		}
 
-		int maxFireballs = 2;
-		int maxFireballsMax = 40;
-		int defaultFireballs = 2;
+		int maxFireballs = GameConfig.DefaultFireballs;
+		int maxFireballsMax = GameConfig.MaxFireballs;
+		int defaultFireballs = GameConfig.DefaultFireballs;
 		/// <summary>
 		/// Capacity is fixed at 40 to match maxFireballsMax; unlimited mode cycles through every
 		/// slot, normal mode only the first maxFireballs.
 		/// </summary>
-		Fireball[]  fire = new Fireball[40];
+		Fireball[]  fire = new Fireball[GameConfig.MaxFireballs];
 		
 		public FireballGroup(MCharacter m , StageManager E)
 		{
@@ -190,7 +190,7 @@ namespace mylib
 			imgWalk =  getImageID("img/fireball.gif");
 			Face = imgWalk;
 
-			Z = 101;
+			Z = Zindex.BasicZ;
 			SetSize();
 		}
 
@@ -297,7 +297,7 @@ namespace mylib
 			alive = -1;
 			if (eflag > 0 )
 			{
-				manager.CreateEffect(0x4004,x-8,y-8,0);
+				manager.CreateEffect(CharCode.HanabiEffect,x-8,y-8,0);
 			}
 			Visible = false;
 			return alive;

@@ -619,7 +619,7 @@ namespace mylib
 				for (row = 0; row < rows; row++)
 				{
 					int num = vram[col][row];
-					if (num == 109)
+					if (num == Blocks.GoalFlag)
 					{
 						// GoalFlag
 						manager.SetGoalFlag(col * manager.BlockWidth, row * manager.BlockHeight, true);
@@ -1100,7 +1100,7 @@ namespace mylib
 		/// </summary>
 		protected virtual void  getParam(System.Collections.Hashtable mp)
 		{
-			gameTimer = param(mp, "timer", 300);
+			gameTimer = param(mp, "timer", GameConfig.DefaultGameTimer);
 			
 			plStartX = param(mp, "PLStartX", 0);
 			plStartY = param(mp, "PLStartY", 0);
@@ -1120,8 +1120,8 @@ namespace mylib
 			autoScrollX = param(mp, "autoScrollX", 0.0);
 			autoScrollY = param(mp, "autoScrollY", 0.0);
 			
-			virtualWidth = param(mp, "virtualWidth", 512);
-			virtualHeight = param(mp, "virtualHeight", 448);
+			virtualWidth = param(mp, "virtualWidth", SystemConfig.DefaultVScreenWidth);
+			virtualHeight = param(mp, "virtualHeight", SystemConfig.DefaultVScreenHeight);
 			
 			sakanakana = param(mp, "Sakanakana", false);
 			kamezoBreath = param(mp, "KamezoBreath", false);
@@ -1148,7 +1148,7 @@ namespace mylib
 				warpSrc[j] = param(mp, "warpTo0X" + System.Convert.ToString(j, WriteRam), warpSrc[j]);
 			}
 			
-			stageMode = param(mp, "stageMode", 0);
+			stageMode = param(mp, "stageMode", mylib.StageMode.Normal);
 			liftWidth = param(mp, "liftWidth", manager.BlockWidth * 3.0);
 			
 			// The block set must be chosen before the bgColor fallback and before the BlockN
@@ -1156,23 +1156,23 @@ namespace mylib
 			switch (stageMode)
 			{
 				
-				case (0):  // Normal
+				case mylib.StageMode.Normal:
 					blocks.Normal();
 					break;
 				
-				case (1):  // Underground
+				case mylib.StageMode.Underground:
 					blocks.Underground();
 					break;
 				
-				case (2):  // Water
+				case mylib.StageMode.Water:
 					blocks.Water();
 					break;
 				
-				case (3):  // Castle
+				case mylib.StageMode.Castle:
 					blocks.Castle();
 					break;
 
-				case (4):  // Heaven
+				case mylib.StageMode.Heaven:
 					blocks.Heaven();
 					break;
 				

@@ -44,15 +44,15 @@ namespace mylib
 			imgDie = getImageID("img/bakiR.gif");
 			Face = imgWalk;
 
-			jumpRate = 40;
-			hammerRate = 80;
-			hammerRate2 = 15;
+			jumpRate = EnemyParameter.HammerBaki_jumpRate;
+			hammerRate = EnemyParameter.HammerBaki_hammerRate;
+			hammerRate2 = EnemyParameter.HammerBaki_hammerRate2;
 
 			xMove = EnemyParameter.HammerBaki_xMove;
 			xAccel = EnemyParameter.HammerBaki_xAccel;
 			yAccel = EnemyParameter.HammerBaki_yAccel;
 			yJump = EnemyParameter.HammerBaki_yJump;
-			ySpeedMax = 11;
+			ySpeedMax = EnemyParameter.HammerBaki_ySpeedMax;
 
 			hammerCounter = manager.M(hammerRate);
 			jumpCounter = manager.M(jumpRate);
@@ -137,7 +137,7 @@ namespace mylib
 				if (hammerCounter > -hammerRate2 * 6 - 10)
 				{
 					if (hammerCounter % hammerRate2 == 0)
-						manager.CreateEnemy(4240, x, y, hFace).SetMaster(this);
+						manager.CreateEnemy(CharCode.Hammer, x, y, hFace).SetMaster(this);
 				}
 				else
 					hammerCounter = hammerRate + manager.M(30);

@@ -13,14 +13,14 @@ namespace mylib
 
 		int mode = 0;
 
-		private const int itemKinoko = 12288;
-		private const int itemFlower = 12289;
-		private const int itemStar = 12290;
-		private const int itemUpLife = 12291;
-		private const int itemTsuta = 12292;
-		private const int itemInoko = 12294;
-		private const int tsutaObject = 20485;
-		private const int wallBlock = 108;
+		private const int itemKinoko = CharCode.Kinoko;
+		private const int itemFlower = CharCode.Flower;
+		private const int itemStar = CharCode.Star;
+		private const int itemUpLife = CharCode.Iget;
+		private const int itemTsuta = CharCode.Tsuta;
+		private const int itemInoko = CharCode.Poison;
+		private const int tsutaObject = CharCode.TsutaUp;
+		private const int wallBlock = Blocks.Tsuta;
 
 		public Item(StageManager E, double xx, double yy, int code, int option)
 			: base(E, xx, yy, code, option)
@@ -157,7 +157,7 @@ namespace mylib
 			}
 			else
 			{
-				Z = 105;
+				Z = Zindex.ItemZ;
 			}
 
 			

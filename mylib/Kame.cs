@@ -10,14 +10,14 @@ namespace mylib
   class Kame : Chubo
   {
 	int sleepCounter = 0;
-	int sleepCounterStart = 150;
+	int sleepCounterStart = EnemyParameter.KameSleepTime;
 	int ghostCounter = 0;
 
 	protected int imgSleep;
 	protected int imgWake;
 
 	double xMoveDefault = 2;
-	double kickXMove = 11.5;
+	double kickXMove = EnemyParameter.KameKickSpeed;
 
 	bool checkFloorDefault;
 
@@ -33,9 +33,9 @@ namespace mylib
 	private const int kameKick = 1;
 	private const int kameSleep = 2;
 
-	private const int kameKuribo = 129;
-	private const int kameNokono = 130;
-	private const int kameBakky = 131;
+	private const int kameKuribo = CharCode.KameGR;
+	private const int kameNokono = CharCode.KameRD;
+	private const int kameBakky = CharCode.KameBK;
 
 	public Kame(StageManager E, double xx, double yy, int code, int option)
 		: base(E, xx, yy, code, option)
@@ -249,9 +249,9 @@ namespace mylib
 			return 0;
 		}
 
-		// Each chained kick raises the bonus tier; 999999 marks an extra life instead of points.
+		// Each chained kick raises the bonus tier; ItemCode.IgetNum marks an extra life instead of points.
 		int bonus = master.GetBonus(kickBonus++);
-		if (bonus == 999999)
+		if (bonus == ItemCode.IgetNum)
 		{
 			manager.CreateMessage("+ 1GET +", x, y);
 		}

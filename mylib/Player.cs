@@ -57,7 +57,7 @@ namespace mylib {
 		
 		//// inner variable
 		//mode & action
-		private int mode = 0;
+		private int mode = PlayerMode.Normal;
 		private ActionMode actionMode = mylib.ActionMode.Run;
 		private bool animateFlag = false;
 		private int animateMode = 0;
@@ -139,7 +139,7 @@ namespace mylib {
 			alive = 1;
 			x = xx;
 			y = yy;
-			z = 110;
+			z = Zindex.PlayerZ;
 			mind = Mind.Player;
 			sprite = new Sprite ();
 			init ();
@@ -166,7 +166,7 @@ namespace mylib {
 			xMove = 0;
 			yMove = 0;
 			
-			life = 3;
+			life = GameConfig.Life;
 			score = 0;
 			
 			imgStand = getImageID ("img/PLstandR.gif");
@@ -201,7 +201,7 @@ namespace mylib {
 			x = 0;
 			y = 0;
 
-			z = 110;
+			z = Zindex.PlayerZ;
 			xMove = 0d;
 			xCameraControl = 0d;
 			yMove = 0d;
@@ -235,7 +235,7 @@ namespace mylib {
 				fireball.Reset ();
 				score = 0;
 				coin = 0;
-				life = 3;
+				life = GameConfig.Life;
 				fire = false;
 			}
 		}
@@ -282,22 +282,22 @@ namespace mylib {
 			fireball.Action ();
 
 			// Decrementing before the compare makes the timer reach 0 exactly once after
-			// SetMode(12); an idle timer keeps going negative and never fires again.
+			// SetMode(PlayerMode.Ghost); an idle timer keeps going negative and never fires again.
 			if ((ghostTimer = ghostTimer - 1) == 0) {
-				SetMode (13, false);
+				SetMode (PlayerMode.NGhost, false);
 			}
 			
 			// The same one-shot rule applies here: star ends on the frame the counter hits 0,
 			// while negative values mean no star is active.
 			if ((starTimer = starTimer - 1) == 0) {
-				SetMode (15, false);
+				SetMode (PlayerMode.NStar, false);
 			}
 			else if (starTimer > 0) {
 				//message count down
 				if (starTimer <= 30 && starTimer % 6 == 0) {
 					manager.CreateMessage (starTimer / 6 + "", x + manager.BlockWidth, y);
 				}
-				manager.CreateEffect (0x4003, x + manager.M (charBodyWidth), y + manager.M (charBodyHeight), 0);
+				manager.CreateEffect (CharCode.DustEffect, x + manager.M (charBodyWidth), y + manager.M (charBodyHeight), 0);
 			}
 			
 			//xv set
@@ -325,7 +325,7 @@ namespace mylib {
 			}
 				
 			//Player size
-			if (mode != 0 && yMove == 0) {
+			if (mode != PlayerMode.Normal && yMove == 0) {
 				if (myPad.Y > 0 && !climbFlag) {
 					//squat
 					charBodyHeight = charSmallHeight;
@@ -541,10 +541,10 @@ namespace mylib {
 				//@event
 				if (objIDMiddle > 0) {
 					int i = manager.CheckEventBlock (objIDMiddle);
-					// Event code 99 leaves the frame loop at once through GameException(2, id) and
+					// Event code 99 leaves the frame loop at once through a Goal GameException and
 					// runs nothing after it.
 					if (i == 99) {
-						throw new GameException (2, objIDMiddle);
+						throw new GameException (GameException.Goal, objIDMiddle);
 					}
 
 					if (i > 0) {
@@ -559,9 +559,9 @@ namespace mylib {
 				if (objIDMiddleLeft > 0) {
 					if (manager.CheckCoin (objIDMiddleLeft) > 0) {
 						manager.SetXYPointObject (x + 1, y + charBodyHeight * 0.3, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 							
-						manager.CreateEffect (0x4008, x + 1, y + charBodyHeight * 0.3, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, x + 1, y + charBodyHeight * 0.3, 0);
 						coinFlag = true;
 					}
 				}
@@ -569,9 +569,9 @@ namespace mylib {
 				if (!coinFlag) {
 					if (manager.CheckCoin (objIDMiddleRight) > 0) {
 						manager.SetXYPointObject (x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 							
-						manager.CreateEffect (0x4008, x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
 					}
 				}
 				
@@ -660,7 +660,7 @@ namespace mylib {
 					}
 
 					if (i == 99) {
-						throw new GameException (2, objIDUC);
+						throw new GameException (GameException.Goal, objIDUC);
 					}
 					
 					if (i > 0) {
@@ -675,36 +675,36 @@ namespace mylib {
 				if (objIDUL > 0) {
 					if (manager.CheckCoin (objIDUL) > 0) {
 						manager.SetXYPointObject (xLeft, yUpper, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xLeft, yUpper, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xLeft, yUpper, 0);
 						coinFlag = true;
 					}
 				}
 				if (!coinFlag && objIDUR > 0) {
 					if (manager.CheckCoin (objIDUR) > 0) {
 						manager.SetXYPointObject (xRight, yUpper, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xRight, yUpper, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xRight, yUpper, 0);
 						coinFlag = true;
 					}
 				}
 				if (!coinFlag && objIDCL > 0) {
 					if (manager.CheckCoin (objIDCL) > 0) {
 						manager.SetXYPointObject (xLeft, yLower, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xLeft, yLower, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xLeft, yLower, 0);
 						coinFlag = true;
 					}
 				}
 				if (!coinFlag && objIDCR > 0) {
 					if (manager.CheckCoin (objIDCR) > 0) {
 						manager.SetXYPointObject (xRight, yLower, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xRight, yLower, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xRight, yLower, 0);
 						coinFlag = true;
 					}
 				}
@@ -845,7 +845,7 @@ namespace mylib {
 			}
 			
 			//Player size
-			if (mode != 0 && yMove == 0) {
+			if (mode != PlayerMode.Normal && yMove == 0) {
 				if (myPad.Y > 0) {
 					charBodyHeight = charSmallHeight;
 					//squat animation
@@ -867,7 +867,7 @@ namespace mylib {
 					}
 					sitdown = false;
 				}
-			} else if (mode != 0) {
+			} else if (mode != PlayerMode.Normal) {
 				//stand animation
 				if (myPad.Y > 0) {
 					if (charSpriteHeight != charBigSpriteHeight) {
@@ -1024,7 +1024,7 @@ namespace mylib {
 				if (objIDMiddle > 0) {
 					int i = manager.CheckEventBlock (objIDMiddle);
 					if (i == 99) {
-						throw new GameException (2, objIDMiddle);
+						throw new GameException (GameException.Goal, objIDMiddle);
 					}
 					
 					if (i > 0) {
@@ -1038,9 +1038,9 @@ namespace mylib {
 				if (objIDMiddleLeft > 0) {
 					if (manager.CheckCoin (objIDMiddleLeft) > 0) {
 						manager.SetXYPointObject (x + 1, y + charBodyHeight * 0.3, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, x + 1, y + charBodyHeight * 0.3, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, x + 1, y + charBodyHeight * 0.3, 0);
 						flag = true;
 					}
 				}
@@ -1048,9 +1048,9 @@ namespace mylib {
 				if (!flag) {
 					if (manager.CheckCoin (objIDMiddleRight) > 0) {
 						manager.SetXYPointObject (x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, x + charBodyWidth - 1, y + charBodyHeight * 0.3, 0);
 					}
 				}
 				
@@ -1147,7 +1147,7 @@ namespace mylib {
 					}
 
 					if (i == 99) {
-						throw new GameException (2, objIDUC);
+						throw new GameException (GameException.Goal, objIDUC);
 					}
 					
 					if (i > 0) {
@@ -1162,9 +1162,9 @@ namespace mylib {
 				if (objIDUL > 0) {
 					if (manager.CheckCoin (objIDUL) > 0) {
 						manager.SetXYPointObject (xLeft, yUpper, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xLeft, yUpper, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xLeft, yUpper, 0);
 						flag = true;
 					}
 				}
@@ -1172,9 +1172,9 @@ namespace mylib {
 				if (!flag && objIDUR > 0) {
 					if (manager.CheckCoin (objIDUR) > 0) {
 						manager.SetXYPointObject (xRight, yUpper, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xRight, yUpper, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xRight, yUpper, 0);
 						flag = true;
 					}
 				}
@@ -1182,9 +1182,9 @@ namespace mylib {
 				if (!flag && objIDCL > 0) {
 					if (manager.CheckCoin (objIDCL) > 0) {
 						manager.SetXYPointObject (xLeft, yLower, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xLeft, yLower, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xLeft, yLower, 0);
 						flag = true;
 					}
 				}
@@ -1192,9 +1192,9 @@ namespace mylib {
 				if (!flag && objIDCR > 0) {
 					if (manager.CheckCoin (objIDCR) > 0) {
 						manager.SetXYPointObject (xRight, yLower, 0);
-						GetItem (1);
+						GetItem (ItemCode.Coin);
 						
-						manager.CreateEffect (0x4008, xRight, yLower, 0);
+						manager.CreateEffect (CharCode.BounceCoinEffect, xRight, yLower, 0);
 						flag = true;
 					}
 				}
@@ -1272,7 +1272,7 @@ namespace mylib {
 			}
 			// A bubble effect appears every 30 frames.
 			if (innerTimer % 30 == 0) {
-				manager.CreateEffect (0x4007, x + charBodyWidth / 2, y, 0);
+				manager.CreateEffect (CharCode.AwaEffect, x + charBodyWidth / 2, y, 0);
 			}
 			
 			//stage end
@@ -1317,12 +1317,12 @@ namespace mylib {
 		// 
 		public override int GetBonus ( int s ) {
 			// An index past the bonus table means the chain grew long enough for an extra life;
-			// 999999 is the marker value callers check instead of a score.
+			// ItemCode.IgetNum is the marker value callers check instead of a score.
 			if (s >= GameConfig.BonusTable.Length) {
-				GetItem (5);
+				GetItem (ItemCode.Iget);
 				manager.DBGn ("+1GET+ " + life );
 				
-				return 999999;
+				return ItemCode.IgetNum;
 			} else if (s < 0) {
 				s = 0;
 			}
@@ -1335,19 +1335,19 @@ namespace mylib {
 		/// </summary>
 		public override int GetKickBonus () {
 			int ret = GetBonus (kickBonus++);
-			if (ret != 999999) {
+			if (ret != ItemCode.IgetNum) {
 				GetScore (ret);
-				manager.CreateEffect (0x4000, x, y, ret);
+				manager.CreateEffect (CharCode.ScoreEffect, x, y, ret);
 			}
 			
 			return ret;
 		}
 		public override int GetStarBonus () {
 			int ret = GetBonus (starBonus++);
-			if (ret == 999999) {
+			if (ret == ItemCode.IgetNum) {
 				manager.CreateMessage ("+1GET+", x, y);
 			} else {
-				manager.CreateEffect (0x4000, x, y, ret);
+				manager.CreateEffect (CharCode.ScoreEffect, x, y, ret);
 			}
 			
 			return ret;
@@ -1370,19 +1370,19 @@ namespace mylib {
 			// table from index 0 but never pay less than the enemy's score.
 			if (++jumpBonus == 1) {
 				GetScore (m.Score);
-				manager.CreateEffect (0x4000, x, y, m.Score);
+				manager.CreateEffect (CharCode.ScoreEffect, x, y, m.Score);
 				return m.Score;
 			}
 			// On this path GetBonus adds the table value to the score; a raise to m.Score only
 			// changes the number shown and returned.
 			ret = GetBonus (jumpBonus - 2);
-			if (ret == 999999) {
+			if (ret == ItemCode.IgetNum) {
 				manager.CreateMessage ("+1GET+", x, y);
 			} else {
 				if (ret < m.Score) {
 					ret = m.Score;
 				}
-				manager.CreateEffect (0x4000, x, y, ret);
+				manager.CreateEffect (CharCode.ScoreEffect, x, y, ret);
 			}
 			return ret;
 		}
@@ -1397,34 +1397,33 @@ namespace mylib {
 			try {
 				int n1 = n;
 				
-				// Item object IDs map to internal codes: 1 coin, 2 grow, 3 fire, 4 star, 5 extra
-				// life. 0xF0 maps to 10 and 0x3006 to 99, which have no case below, so those items
-				// do nothing here; small values pass through as they are.
+				// Item object codes map to ItemCode values. GoldenAxe and Poison have no case below,
+				// so those items do nothing here; ItemCode values pass through as they are.
 				switch (n) {
-				case 0x3007:
-					n1 = 1;
+				case CharCode.Coin:
+					n1 = ItemCode.Coin;
 					break;
-				case 0x3000:
-					n1 = 2;
+				case CharCode.Kinoko:
+					n1 = ItemCode.Kinoko;
 					break;
-				case 0x3001:
-					n1 = 3;
+				case CharCode.Flower:
+					n1 = ItemCode.Flower;
 					break;
-				case 0x3002:
-					n1 = 4;
+				case CharCode.Star:
+					n1 = ItemCode.Star;
 					break;
-				case 0x3003:
-					n1 = 5;
+				case CharCode.Iget:
+					n1 = ItemCode.Iget;
 					break;
-				case 0xF0:
-					n1 = 10;
+				case CharCode.GoldenAxe:
+					n1 = ItemCode.GoldenAxe;
 					break;
-				case 0x3006:
-					n1 = 99;
+				case CharCode.Poison:
+					n1 = ItemCode.Poison;
 					break;
 				}
 				switch (n1) {
-				case 1:
+				case ItemCode.Coin:
 					//1 coin
 					coin++;
 					// After 100 coins the player gains one life and the counter goes back to 0.
@@ -1434,28 +1433,28 @@ namespace mylib {
 						coin = 0;
 					}
 					break;
-				case 2:
+				case ItemCode.Kinoko:
 					GetScore (1000);
-					if (mode == 0) {
-						SetMode (1, true);
+					if (mode == PlayerMode.Normal) {
+						SetMode (PlayerMode.Super, true);
 					}
 					break;
-				case 3:
+				case ItemCode.Flower:
 					GetScore (2000);
-					if (mode == 0) {
-						SetMode (1, true);
+					if (mode == PlayerMode.Normal) {
+						SetMode (PlayerMode.Super, true);
 					} else if (! fire) {
-						SetMode (2, true);
+						SetMode (PlayerMode.Fire, true);
 					} else {
 						manager.CreateMessage ("2000", x, y);
 						fireball.Add ();
 					}
 					break;
-				case 4:
+				case ItemCode.Star:
 					GetScore (2000);
-					SetMode (14, true);
+					SetMode (PlayerMode.Star, true);
 					break;
-				case 5:
+				case ItemCode.Iget:
 					life ++;
 					break;
 				}
@@ -1480,17 +1479,17 @@ namespace mylib {
 			}
 
 			switch (m) {
-			// Fire needs an already big player; case 2 then falls through to the growth step,
+			// Fire needs an already big player; it then falls through to the growth step,
 			// which does nothing if the player is already big.
-			case 2:
+			case PlayerMode.Fire:
 				//human fire mode
-				if (mode != 0) {
+				if (mode != PlayerMode.Normal) {
 					fire = true;
-					mode = 2;
+					mode = PlayerMode.Fire;
 				}
 				
-				goto case 1;
-			case 1:
+				goto case PlayerMode.Super;
+			case PlayerMode.Super:
 				//size big
 				if (charBodyHeight != charBigHeight) {
 					// Moving y up by 24 keeps the feet in place as the body grows; oldY is updated
@@ -1502,22 +1501,22 @@ namespace mylib {
 					SetSize ();
 				}
 				
-				if (mode != 0) {
+				if (mode != PlayerMode.Normal) {
 					break;
 				}
-				mode = 1;
+				mode = PlayerMode.Super;
 				
 				break;
 			// Damage makes the player ghost for 90 frames at half opacity, then falls through to
 			// shrinking.
-			case 12:
+			case PlayerMode.Ghost:
 				//ghost state
 				ghost = true;
 				ghostTimer = ghostTimerLength;
 				sprite.Opacity = 0.5;
 				
-				goto case 0;
-			case 0:
+				goto case PlayerMode.Normal;
+			case PlayerMode.Normal:
 				//size small
 				if (charBodyHeight != charSmallHeight) {
 					oldY = y = y + (charBigHeight - charSmallHeight);
@@ -1530,24 +1529,24 @@ namespace mylib {
 				}
 				
 				sitdown = false;
-				mode = 0;
+				mode = PlayerMode.Normal;
 				
 				fireball.Reset ();
 				
 				break;
-			case 13:
+			case PlayerMode.NGhost:
 				//release ghost
 				ghost = false;
 				ghostTimer = 0;
 				sprite.Opacity = 1.0;
 				break;
-			case 14:
+			case PlayerMode.Star:
 				//star state
 				star = true;
 				starTimer = starTimerLength;
 				starBonus = 0;
 				break;
-			case 15:
+			case PlayerMode.NStar:
 				//release star
 				star = false;
 				starTimer = 0;
@@ -1582,14 +1581,14 @@ namespace mylib {
 		// 
 		public void SetAnimMaster ( MCharacter m, int cnt ) {
 			master = m;
-			// Mode 50 hands each frame to master.Action(); the counter stays at -1 and is
+			// Pause hands each frame to master.Action(); the counter stays at -1 and is
 			// decremented by SpecialAction each frame, so it only ends when SetAnimateMode is
 			// called again.
-			SetAnimateMode (50);
+			SetAnimateMode (PlayerMode.Pause);
 		}
 		public void Drop () {
 			if (evManager.EventDrop (this) < 0) {
-				SetMode (20, true);
+				SetMode (PlayerMode.Drop, true);
 			}
 		}
 
@@ -1597,7 +1596,7 @@ namespace mylib {
 		// GoalFlag()
 		// 
 		public void GoalFlag () {
-			SetAnimateMode (17);
+			SetAnimateMode (PlayerMode.Goal);
 		}
 
 		//
@@ -1653,13 +1652,13 @@ namespace mylib {
 			if (ghost || star) {
 				return 9;
 			}
-			if (mode == 0) {
-				SetAnimateMode (11);
+			if (mode == PlayerMode.Normal) {
+				SetAnimateMode (PlayerMode.Die);
 				// Handlers must be subscribed before any damage: playerDamage is invoked with no null check.
 				playerDamage.Invoke (0, m);
 				return 0;	//die
 			} else {
-				SetMode (12, true);
+				SetMode (PlayerMode.Ghost, true);
 				playerDamage.Invoke (1, m);
 				return 1;	//Damage
 			}
@@ -1672,39 +1671,39 @@ namespace mylib {
 		// public void Die(int flag)
 		// 
 		public void Die (int flag) {
-			// Shrinking before leaving makes the next life start small; GameException(3) always
+			// Shrinking before leaving makes the next life start small; the Die GameException always
 			// unwinds to the caller.
-			SetMode (0, false);
+			SetMode (PlayerMode.Normal, false);
 			life--;
 			animateFlag = false;
 			ghost = false;
 			sprite.Visible = true;
 			
-			throw new GameException (3, 0);
+			throw new GameException (GameException.Die, 0);
 		}
 		public void Timeover () {
-			SetMode (11, true);
+			SetMode (PlayerMode.Die, true);
 		}
 		public void DokanWarp (int wtype, int wID) {
-			// Warp type maps to animation: 0xF1 up 30, 0xF2 down 31, 0xF3 left 32, 0xF4 right 33,
-			// 0x5005 vine 38; an unknown type falls back to 31.
-			int animMode = 31;
+			// Each pipe and the vine top map to their entry animation; an unknown type falls back to
+			// DokanDown.
+			int animMode = PlayerMode.DokanDown;
 			
 			switch (wtype) {
-			case 0xF1:
-				animMode = 30;
+			case CharCode.DokanUp:
+				animMode = PlayerMode.DokanUp;
 				break;
-			case 0xF2:
-				animMode = 31;
+			case CharCode.DokanDown:
+				animMode = PlayerMode.DokanDown;
 				break;
-			case 0xF3:
-				animMode = 32;
+			case CharCode.DokanLeft:
+				animMode = PlayerMode.DokanLeft;
 				break;
-			case 0xF4:
-				animMode = 33;
+			case CharCode.DokanRight:
+				animMode = PlayerMode.DokanRight;
 				break;
-			case 0x5005:
-				animMode = 38;
+			case CharCode.TsutaUp:
+				animMode = PlayerMode.TsutaUp;
 				break;
 			}
 			
@@ -1717,7 +1716,7 @@ namespace mylib {
 		// Goal
 		// 
 		public void Axe () {
-			SetAnimateMode (18);
+			SetAnimateMode (PlayerMode.Axe);
 		}
 		
 		//
@@ -1727,8 +1726,8 @@ namespace mylib {
 			innerTimer++;
 			
 			// Before any special animation a squatting big player is stood back up, except when
-			// entering a down pipe (31), where squatting is the entry pose.
-			if (mode != 0 && sitdown && animateMode != 31) {
+			// entering a down pipe, where squatting is the entry pose.
+			if (mode != PlayerMode.Normal && sitdown && animateMode != PlayerMode.DokanDown) {
 				charBodyHeight = charBigHeight;
 				charSpriteHeight = charBigSpriteHeight;
 				y -= charBigHeight - charSmallHeight;
@@ -1737,7 +1736,7 @@ namespace mylib {
 			}
 			
 			switch (animateMode) {
-			case 1:
+			case PlayerMode.Super:
 				if (animateCounter == 0) {
 					animateCounter = 30;
 				}
@@ -1747,8 +1746,8 @@ namespace mylib {
 				jumpFlag = false;
 				break;
 				
-			case 2:
-				if (mode == 0) {
+			case PlayerMode.Fire:
+				if (mode == PlayerMode.Normal) {
 					break;
 				}
 				if (animateCounter == 0) {
@@ -1760,14 +1759,14 @@ namespace mylib {
 				jumpFlag = false;
 				break;
 				
-			case 11:
-			case 20:
+			case PlayerMode.Die:
+			case PlayerMode.Drop:
 				if (animateCounter == 0) {
 					animateCounter = 80;
 				}
 				animDie (80);
 
-				// Death throws GameException(3) from Die on the last frame; the counter decrement
+				// Death throws the Die GameException from Die on the last frame; the counter decrement
 				// below is never reached on that frame.
 				if (animateCounter == 1) {
 					Die ();
@@ -1775,7 +1774,7 @@ namespace mylib {
 				
 				break;
 				
-			case 12:
+			case PlayerMode.Ghost:
 				if (animateCounter == 0) {
 					animateCounter = 24;
 				}
@@ -1786,7 +1785,7 @@ namespace mylib {
 				jumpFlag = false;
 				break;
 				
-			case 17:
+			case PlayerMode.Goal:
 				// A negative counter keeps the decrement-to-zero finish from firing; these
 				// scripted sequences end themselves by setting a new mode.
 				if (animateCounter == 0) {
@@ -1796,7 +1795,7 @@ namespace mylib {
 				animGoal (-1);
 				break;
 				
-			case 18:
+			case PlayerMode.Axe:
 				if (animateCounter == 0) {
 					//to animCounter < 0
 					animateCounter = -1;
@@ -1804,7 +1803,7 @@ namespace mylib {
 				animAxe (-1);
 				break;
 				
-			case 19:
+			case PlayerMode.TimeBonus:
 				if (animateCounter == 0)
 				{
 					//to animCounter < 0
@@ -1813,14 +1812,14 @@ namespace mylib {
 				animGoalTimeBonus (-1);
 				break;
 				
-			case 12345:
+			case PlayerMode.Saitama:
 				if (animateCounter == 0) {
 					animateCounter = 5000;
 				}
 				saitama_saitama_saitama (-1);
 				break;
 				
-			case 50:
+			case PlayerMode.Pause:
 				animateCounter = -1;
 				if (master != null) {
 					master.Action ();
@@ -1828,9 +1827,9 @@ namespace mylib {
 				break;
 				
 			default:
-				// Modes 30-39 are pipe and vine warps; any other unknown mode ends on the next
+				// Modes DokanUp to TsutaUpOut are pipe and vine warps; any other unknown mode ends on the next
 				// decrement.
-				if (animateMode >= 30 && animateMode <= 39) {
+				if (animateMode >= PlayerMode.DokanUp && animateMode <= PlayerMode.TsutaUpOut) {
 					if (animateCounter == 0) {
 						animateCounter = 24;
 					}
@@ -1939,7 +1938,7 @@ namespace mylib {
 			if (animateCounter > -10000) {
 				//stay
 				if (animateCounter == -1) {
-					// Height bonus counts pole tiles 109/110 below the feet down to the screen
+					// Height bonus counts pole tiles (BarTop, Bar) below the feet down to the screen
 					// bottom; longer than the table pays 5000.
 					int[] gtable = GameConfig.FlagBonusTable;
 					double t = 0;
@@ -1950,7 +1949,7 @@ namespace mylib {
 					t = y + charBodyHeight;
 					while (t < manager.ScrollTop + manager.VirtualHeight) {
 						int flag = manager.GetXYPointObject (x + charBodyWidth / 2, t);
-							if (flag != 109 && flag != 110) {
+							if (flag != Blocks.BarTop && flag != Blocks.Bar) {
 								break;
 							}
 						t += manager.BlockHeight;
@@ -2014,9 +2013,9 @@ namespace mylib {
 				x += 4;
 				y += yMove;
 				
-				// Tile 127 or the scroll limit stops the walk, sets the player at the castle,
-				// clears input and starts the time bonus (19).
-				if (blockEndObjID == 127 || x >= manager.ScrollXmax + manager.VirtualWidth - charSpriteWidth) {
+				// The goal tile or the scroll limit stops the walk, sets the player at the castle,
+				// clears input and starts the time bonus.
+				if (blockEndObjID == Blocks.Goal || x >= manager.ScrollXmax + manager.VirtualWidth - charSpriteWidth) {
 					//castle
 					xMove = 0;
 					yMove = 0;
@@ -2026,7 +2025,7 @@ namespace mylib {
 					myPad.Reset ();
 					animateCounter = 0;
 					
-					SetAnimateMode (19);
+					SetAnimateMode (PlayerMode.TimeBonus);
 				}
 			}
 			if (m != null) {
@@ -2094,7 +2093,7 @@ namespace mylib {
 						double yy = manager.VirtualHeight * 0.3 + manager.M (manager.VirtualHeight * 0.2) 
 							       - manager.VirtualHeight * 0.1 + manager.ScrollTop;
 						
-						manager.CreateEffect (0x4004, xx, yy, 0).YMove = -8;
+						manager.CreateEffect (CharCode.HanabiEffect, xx, yy, 0).YMove = -8;
 						GetScore (500);
 					}
 					
@@ -2114,8 +2113,8 @@ namespace mylib {
 			double newX = x + charBodyWidth / 2;
 			double newY = y + charBodyHeight / 2;
 
-			// swichFlag marks exit modes (34-37, 39), which end on leaving the pipe; entry modes
-			// (30-33, 38) warp when their counter runs out.
+			// swichFlag marks the exit (Out) modes, which end on leaving the pipe; entry modes warp
+			// when their counter runs out.
 			bool swichFlag = true;
 			bool vineFlag = false;
 
@@ -2123,47 +2122,47 @@ namespace mylib {
 			yCameraControl = 0;
 			
 			switch (animateMode) {
-			case 38:
+			case PlayerMode.TsutaUp:
 				swichFlag = false;
-				goto case 39;
-			case 39:
+				goto case PlayerMode.TsutaUpOut;
+			case PlayerMode.TsutaUpOut:
 				newYv = 0 - yClimbSpeed;
 				Face = imgClimbMove;
 				climbFlag = true;
 				vineFlag = true;
 				break;
-			case 30:
+			case PlayerMode.DokanUp:
 				swichFlag = false;
 				newYv = -2;
 				break;
-			case 34:
+			case PlayerMode.DokanUpOut:
 				newYv = -2;
 				Face = imgStand;
 				newY = y + charBodyHeight - 2;
 				break;
-			case 31:
+			case PlayerMode.DokanDown:
 				swichFlag = false;
 				newYv = 2;
 				break;
-			case 35:
+			case PlayerMode.DokanDownOut:
 				newYv = 2;
 				Face = imgStand;
 				newY = y + 2;
 				break;
-			case 33:
+			case PlayerMode.DokanRight:
 				swichFlag = false;
 				newXv = 1;
-				goto case 37;
-			case 37:
+				goto case PlayerMode.DokanRightOut;
+			case PlayerMode.DokanRightOut:
 				newXv += 2;
 				Face = imgWalk;
 				newX = x - 2;
 				break;
-			case 32:
+			case PlayerMode.DokanLeft:
 				swichFlag = false;
 				newXv = -1;
-				goto case 36;
-			case 36:
+				goto case PlayerMode.DokanLeftOut;
+			case PlayerMode.DokanLeftOut:
 				newXv -= 2;
 				Face = imgWalk;
 				hFace = -1;
@@ -2195,8 +2194,8 @@ namespace mylib {
 				if (vineFlag) {
 					Face = imgClimb;
 					if (!swichFlag) {
-						// GameException(4) carries the warp target stored by DokanWarp.
-						throw new GameException (4, warpID);
+						// The Warp GameException carries the warp target stored by DokanWarp.
+						throw new GameException (GameException.Warp, warpID);
 					}
 					xMove = 5;
 					Face = imgJump;
@@ -2205,11 +2204,11 @@ namespace mylib {
 					return;
 				}
 				if (swichFlag) {
-					Z = 103;
+					Z = PlayerMode.playerZ;
 					return;
 				}
 				
-				if (sitdown && mode != 0) {
+				if (sitdown && mode != PlayerMode.Normal) {
 					charBodyHeight = charBigHeight;
 					charSpriteHeight = charBigSpriteHeight;
 					y -= charBigHeight - charSmallHeight;
@@ -2217,7 +2216,7 @@ namespace mylib {
 					SetSize ();
 					sitdown = false;
 				}
-				throw new GameException (4, warpID);
+				throw new GameException (GameException.Warp, warpID);
 			}
 		}
 		
@@ -2263,7 +2262,7 @@ namespace mylib {
 				manager.ScrollLeft += xMove * 0.8;
 				
 				//stage end
-				if (objID == 127 || animateCounter < -1000 || y > manager.StageHeight) {
+				if (objID == Blocks.Goal || animateCounter < -1000 || y > manager.StageHeight) {
 					animateCounter = -10000;
 					xMove = 0;
 					yMove = 0;
@@ -2284,7 +2283,7 @@ namespace mylib {
 					
 					evManager.EventPrincess (this);
 				} else if (y > manager.StageHeight) {
-					throw new GameException (2, 0);
+					throw new GameException (GameException.Goal, 0);
 				}
 			}
 		}
@@ -2298,7 +2297,7 @@ namespace mylib {
 			saitamaTurbo = 0.1;
 			saitamaAccel = 0.1;
 			
-			SetAnimateMode (12345);
+			SetAnimateMode (PlayerMode.Saitama);
 		}
 		/// <summary>
 		/// Boss finisher: 0.002 is added to the acceleration of the firing rate each frame, so
@@ -2327,7 +2326,7 @@ namespace mylib {
 			x += xMove;
 			
 			//effect image change
-			manager.CreateEffect (0x4009, x, y, 0).SetMaster (this);
+			manager.CreateEffect (CharCode.ShadowCharacterEffect, x, y, 0).SetMaster (this);
 			
 			// The player bounces off either screen edge at 5 px per frame.
 			if (x + charBodyWidth > manager.ScrollLeft + manager.VirtualWidth) {
@@ -2374,7 +2373,7 @@ namespace mylib {
 				
 				xMove = 0;
 				animateCounter = -1;
-				animateMode = 18;
+				animateMode = PlayerMode.Axe;
 			}
 		}
 	}

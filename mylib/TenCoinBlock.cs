@@ -21,7 +21,7 @@ namespace mylib
 			x = Math.Floor(xx / manager.BlockWidth) * manager.BlockWidth;
 			y = Math.Floor(yy / manager.BlockHeight) * manager.BlockHeight;
 
-			Z = 101;
+			Z = Zindex.BasicZ;
 			xMove = 0;
 			yMove = -8;
 			xAccel = 0;
@@ -77,10 +77,10 @@ namespace mylib
 			// gives a coin and pushes the player down under the block.
 			if (m.YMove < 0 && m.Y > y ) 
 			{
-				m.GetItem(1);
-				MCharacter destC = manager.CreateObject(0x2000,x,y,blockCode);
+				m.GetItem(ItemCode.Coin);
+				MCharacter destC = manager.CreateObject(CharCode.BounceBlock,x,y,blockCode);
 				destC.SetMaster(m);
-				manager.CreateEffect(0x4008,x,y,0);
+				manager.CreateEffect(CharCode.BounceCoinEffect,x,y,0);
 				m.Y = y + charBodyHeight;
 				m.YMove = 0.1;
 			}
@@ -96,9 +96,9 @@ namespace mylib
 			{
 				return -1;
 			}
-			// Killing the block writes tile code 32 into its grid cell, and a second kill returns
+			// Killing the block writes a hidden coin block into its grid cell, and a second kill returns
 			// early without changing the tile.
-			manager.SetXYPointObject(x,y,32,WriteMode.All);
+			manager.SetXYPointObject(x,y,Blocks.HiddenCoinBlockA,WriteMode.All);
 			return base.Kill(kmode);
 		}
 

@@ -191,9 +191,9 @@ namespace mylib
 				// Clearing initFlag makes the next return to the title rebuild everything.
 				initFlag = false;
 				pl.Visible = true;
-				return 0;
+				return EnvManager.Gaming;
 			}
-			return 2;
+			return EnvManager.Title;
 
 		}
 		bool padCheck()

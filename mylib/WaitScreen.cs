@@ -109,7 +109,7 @@ namespace mylib {
 			manager.ClsFlag = true;
 			manager.GetGamePad().Reset();
 			mode=Logo;
-			manager.Mode=1;
+			manager.Mode=EnvManager.Waiting;
 			waitTimer=tm;
 			mozaic=0;
 			nextMode=EnvManager.Title;
@@ -144,10 +144,10 @@ namespace mylib {
 			manager.ClsFlag = true;
 			manager.GetGamePad().Reset();
 			mode=Info;
-			manager.Mode=1;
+			manager.Mode=EnvManager.Waiting;
 			waitTimer=tm;
 			mozaic=30;
-			nextMode=0;
+			nextMode=EnvManager.Gaming;
 		}
 		private int actInfo() {
 						moz(30);
@@ -207,7 +207,7 @@ namespace mylib {
 			manager.ClsFlag = true;
 			manager.GetGamePad().Reset();
 			mode=Gameover;
-			manager.Mode=1;
+			manager.Mode=EnvManager.Waiting;
 			waitTimer=tm;
 			mozaic=5;
 			// After game over, a press or timeout leads back to the title.

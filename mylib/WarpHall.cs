@@ -12,7 +12,7 @@ namespace mylib {
 
 		private int warpID;
 
-		private int mode=242;
+		private int mode=CharCode.DokanDown;
 		public int WarpID
 		{
 			get { return warpID; }
@@ -34,14 +34,14 @@ namespace mylib {
 			// The character code picks both the facing direction and the offset inside the block.
 			mode=charCode;
 			switch(mode) {
-				case 241:
+				case CharCode.DokanUp:
 					//levelWarp 
 					hFace=0;
 					vFace=-1;
 					x+=manager.BlockWidth-charBodyWidth/2;
 					y-=charBodyHeight/2;
 					break;
-				case 0x5005 : //20485
+				case CharCode.TsutaUp:
 					//levelWarp 
 					hFace=0;
 					vFace=-1;
@@ -50,21 +50,21 @@ namespace mylib {
 					if (y<0) y=0;
 					break;
 
-				case 242:
+				case CharCode.DokanDown:
 					//vertical warp
 					hFace=0;
 					vFace=1;
 					x+=manager.BlockWidth-charBodyWidth/2;
 					y+=manager.BlockHeight-charBodyHeight*0.2;
 					break;
-				case 243:
+				case CharCode.DokanLeft:
 					//horizon pipe1
 					vFace=0;
 					hFace=-1;
 					x-=charBodyWidth/2;
 					y+=manager.BlockHeight-charBodyHeight-6+2;
 					break;
-				case 244:
+				case CharCode.DokanRight:
 					//horizon pipe2
 					vFace=0;
 					hFace=1;

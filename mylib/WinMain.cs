@@ -117,7 +117,7 @@ namespace mylib
 			env = new EnvManager(codeBase, ClientRectangle.Width, ClientRectangle.Width*3/4, device);
 
 			gamePad = env.GetGamePad();
-			env.SetVirtualScreenSize(512, 448);
+			env.SetVirtualScreenSize(SystemConfig.DefaultVScreenWidth, SystemConfig.DefaultVScreenHeight);
 			// Font sizes scale with screen height. For example, 480/18 gives 26 with integer
 			// division.
 			env.SetGameFont(new Font("Impact", (float)(env.ScreenHeight/18), FontStyle.Bold)   ,Color.White);
@@ -233,39 +233,39 @@ namespace mylib
 		{
 			// Only the low byte of the key value is used, so modifier bits are dropped. Presses
 			// only set the state; releases clear it in OnKeyUp.
-			int key = e.KeyValue%256;
+			Keys key = (Keys)(e.KeyValue%256);
 			switch(key){
-				case  88: gamePad.ButtonA = 1; break;
-				case  90: gamePad.ButtonB = 1; break;
-				case  67: gamePad.ButtonB = 1; break;
-				case  16: gamePad.ButtonA = 1; break;
-				case  17: gamePad.ButtonB = 1; break;
-				case  32: gamePad.ButtonA = 1; break;
-				case  37: gamePad.X = -1;      break;
-				case  39: gamePad.X =  1;      break;
-				case  38: gamePad.Y = -1;      break;
-				case  40: gamePad.Y =  1;      break;
+				case Keys.X: gamePad.ButtonA = 1; break;
+				case Keys.Z: gamePad.ButtonB = 1; break;
+				case Keys.C: gamePad.ButtonB = 1; break;
+				case Keys.ShiftKey: gamePad.ButtonA = 1; break;
+				case Keys.ControlKey: gamePad.ButtonB = 1; break;
+				case Keys.Space: gamePad.ButtonA = 1; break;
+				case Keys.Left: gamePad.X = -1;      break;
+				case Keys.Right: gamePad.X =  1;      break;
+				case Keys.Up: gamePad.Y = -1;      break;
+				case Keys.Down: gamePad.Y =  1;      break;
 			}
 		}
 
 		protected override void OnKeyUp(KeyEventArgs e)
 		{
-			int key = e.KeyValue%256;
+			Keys key = (Keys)(e.KeyValue%256);
 			switch(key){
-				case  88: gamePad.ButtonA = 0; break;
-				case  90: gamePad.ButtonB = 0; break;
-				case  67: gamePad.ButtonB = 0; break;
+				case Keys.X: gamePad.ButtonA = 0; break;
+				case Keys.Z: gamePad.ButtonB = 0; break;
+				case Keys.C: gamePad.ButtonB = 0; break;
 				// Toggles full screen on release, so a held key does not toggle repeatedly.
-				case  13: initMDX(!fullscreen); break;
-				case  16: gamePad.ButtonA = 0; break;
-				case  17: gamePad.ButtonB = 0; break;
-				case  27: env.Pause(); env.DBGn("Pause!"); break;
-				case  32: gamePad.ButtonA = 0; break;
-				case  37: gamePad.X = 0;       break;
-				case  39: gamePad.X = 0;       break;
-				case  38: gamePad.Y = 0;       break;
-				case  40: gamePad.Y = 0;       break;
-				case  77: {
+				case Keys.Enter: initMDX(!fullscreen); break;
+				case Keys.ShiftKey: gamePad.ButtonA = 0; break;
+				case Keys.ControlKey: gamePad.ButtonB = 0; break;
+				case Keys.Escape: env.Pause(); env.DBGn("Pause!"); break;
+				case Keys.Space: gamePad.ButtonA = 0; break;
+				case Keys.Left: gamePad.X = 0;       break;
+				case Keys.Right: gamePad.X = 0;       break;
+				case Keys.Up: gamePad.Y = 0;       break;
+				case Keys.Down: gamePad.Y = 0;       break;
+				case Keys.M: {
 					Graphics g = env.GetGraphics();
 					// Cycles the scaling filter. A mode outside these four is left unchanged.
 					switch(g.InterpolationMode) {
@@ -278,39 +278,39 @@ namespace mylib
 					}
 					break;
 				// The test actions that change the stage or damage the player run only when
-				// env.Mode is 0.
-				case  46: if(env.Mode!=0) break;
+				// env.Mode is Gaming.
+				case Keys.Delete: if(env.Mode!=EnvManager.Gaming) break;
 						env.GetPlayerObject().Damage(null);
 						break;
-				case  80:
+				case Keys.P:
 						MCharacter p = env.GetPlayerObject();
 						env.DBGn(" Player x="+p.X+" y="+p.Y);
 						break;
-				case  76:
+				case Keys.L:
 						MCharacter player = env.GetPlayerObject();
-						if(env.Mode!=0) break;
-						// Writes block 0x7f at the player's position and one block to the right.
-						env.SetXYPointObject(player.X,player.Y, 0x7f);
-						env.SetXYPointObject(player.X+env.BlockWidth,player.Y, 0x7f);
+						if(env.Mode!=EnvManager.Gaming) break;
+						// Writes the goal block at the player's position and one block to the right.
+						env.SetXYPointObject(player.X,player.Y, Blocks.Goal);
+						env.SetXYPointObject(player.X+env.BlockWidth,player.Y, Blocks.Goal);
 						break;
-				case  79:
+				case Keys.O:
 						env.GetPlayerObject().Axe();
 						break;
-				case  73:
-						env.GetPlayerObject().GetItem(3);
+				case Keys.I:
+						env.GetPlayerObject().GetItem(ItemCode.Flower);
 						break;
-				case  85:
-						env.GetPlayerObject().GetItem(5);
+				case Keys.U:
+						env.GetPlayerObject().GetItem(ItemCode.Iget);
 						break;
-				case  70:
+				case Keys.F:
 						Player flyer = env.GetPlayerObject();
 						flyer.ActionMode = ActionMode.Fly;
 						env.CreateMessage("I can fly!", flyer.X+flyer.Width, flyer.Y);
 						break;
-				case  82:
+				case Keys.R:
 						env.GetPlayerObject().ActionMode = ActionMode.Run;
 						break;
-				case  84:
+				case Keys.T:
 						env.Mozaic = 50;
 						break;
 			}

@@ -4,10 +4,10 @@ namespace mylib {
 		private Sprite[] sortBuffer;
 		private bool sorted=false;
 		private int cnt=0;
-		private int max=1024;
+		private int max=SystemConfig.MaxSprites;
 		public ZSorter() {
-			sortBuffer=new Sprite[1024+100];
-			max=1024;
+			sortBuffer=new Sprite[SystemConfig.MaxSprites+100];
+			max=SystemConfig.MaxSprites;
 		}
 		public bool Entry(Sprite s) {
 			// The check allows cnt up to max+1 entries; the buffer has 100 spare slots beyond max.

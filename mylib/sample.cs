@@ -11,7 +11,7 @@ namespace mylib {
 		double  w, h;
 		double cs = manager.BlockWidth;
 		double rs = manager.BlockHeight;
-		if (charCode == 202) {
+		if (charCode == CharCode.Castle) {
 			w=cs*5;
 			h=rs*6;
 			img="img/castle.gif";
@@ -25,18 +25,18 @@ namespace mylib {
 			img3="img/castlewall.gif";
 		}
 		// Only a castle built beyond the visible width gets its gate, its wall or flag, and the
-		// two RAM writes of code 127 one block to its right. A castle placed on the first screen
+		// two RAM writes of the goal block one block to its right. A castle placed on the first screen
 		// gets only its bitmap.
 		if(x > manager.VirtualWidth){//画面外作成の場合
 			//cannon出現阻止
-			manager.SetXYPointObject(x+cs,y,127,WriteMode.Ram);
-			manager.SetXYPointObject(x+cs,y,127,WriteMode.Ram);
+			manager.SetXYPointObject(x+cs,y,Blocks.Goal,WriteMode.Ram);
+			manager.SetXYPointObject(x+cs,y,Blocks.Goal,WriteMode.Ram);
 			//城の壁、門
 			gate=new Sprite(x,y-rs,112);
 			gate.BitmapImageName=img2;
 			gate.SetSize(cs*2,rs*2); 
 			gate.Visible=true;
-			if (charCode == 202) {
+			if (charCode == CharCode.Castle) {
 				// The flag is placed two block heights below the top of the small castle's
 				// outline. The big castle places no flag here.
 				manager.SetCastleFlag(x,y-(h-(manager.BlockHeight*2)),true);
@@ -181,8 +181,8 @@ namespace mylib {
 		// each lift under its wire. For example, with a 96-wide lift and 32-wide blocks, S is 32.
 		double S = (EnemyParameter.Lift_liftWidth-manager.BlockWidth)*0.5;
 		//--------スプライトLift作る
-		LL = (Lift)manager.CreateObject(228,x-SS*2.5-S,y+wireLength*0.5,0);
-		RR = (Lift)manager.CreateObject(228,x+SS*2.5-S,y+wireLength*0.5,0);
+		LL = (Lift)manager.CreateObject(CharCode.LiftFall,x-SS*2.5-S,y+wireLength*0.5,0);
+		RR = (Lift)manager.CreateObject(CharCode.LiftFall,x+SS*2.5-S,y+wireLength*0.5,0);
 		//--------スプライトLift終了
 		RR.Y=(y +wireLength*0.5);
 		LL.Y=(y +wireLength*0.5);
@@ -272,7 +272,7 @@ namespace mylib {
 		charBodyHeight = 32; 
 		charSpriteWidth  = 32; 
 		charSpriteHeight = 32; 
-		Z = 120; 
+		Z = Zindex.EffectZ; 
 		mind = mylib.Mind.Other; 
 		SetSize(); 
 		MoveTo(xx,yy,z); 
@@ -367,7 +367,7 @@ namespace mylib {
 		x = Math.Floor(xx/manager.BlockWidth)*manager.BlockWidth;
 		y = Math.Floor(yy/manager.BlockHeight)*manager.BlockHeight;
 		firstY = y;
-		Z = 120; 
+		Z = Zindex.EffectZ; 
 		//-- bit map image selection 
 		charSpriteWidth = (int)Math.Ceiling(manager.BlockWidth/2); 
 		charSpriteHeight = (int)Math.Ceiling(manager.BlockHeight/2); 
@@ -514,11 +514,11 @@ namespace mylib {
 		case KillMode.Upper: 
 		case KillMode.Fire: 
 		case KillMode.Kick: peta = false; 
-			k =manager.CreateEffect(16385, x, y, 0);
+			k =manager.CreateEffect(CharCode.DyingEffect, x, y, 0);
 			k.SetMaster(this);
  			break; 
 		case KillMode.Press: 
-			k = manager.CreateEffect(16385, x, y, 0);
+			k = manager.CreateEffect(CharCode.DyingEffect, x, y, 0);
 			k.SetMaster(this);
 			break; 
 		case KillMode.Drop: break; 
@@ -549,7 +549,7 @@ namespace mylib {
 		registPress = -1; 
 		mind  = mylib.Mind.Enemy; 
 		xMove = -2; 
-		z = 105; 
+		z = Zindex.EnemyZ; 
 		xSpeedMax = 6;
 		xSpeedMin = 0.9; 
 		xAccel    = 3; 
@@ -575,7 +575,7 @@ class Cannon : Chubo {
 	protected override void init(double xx, double yy,int option){
 		x=Math.Floor(xx/manager.BlockWidth)*manager.BlockWidth;
 		y=Math.Floor(yy/manager.BlockHeight)*manager.BlockHeight;
-		Z=105;
+		Z=Zindex.EnemyZ;
 		attackRate=EnemyParameter.Cannon_attackRate;
 		// The first shot comes after a random delay in the range of M(attackRate). Later shots
 		// wait an extra 50 ticks.
@@ -587,8 +587,8 @@ class Cannon : Chubo {
 		charBodyHeight = (int)Math.Round(manager.BlockHeight);
 		charSpriteWidth = charBodyWidth;
 		charSpriteHeight = charBodyHeight+3;
-		// This writes code 4 into the RAM map at the cannon's own cell.
-		manager.SetXYPointObject(x,y,4,WriteMode.Ram);
+		// This writes a hard block into the RAM map at the cannon's own cell.
+		manager.SetXYPointObject(x,y,Blocks.HardBlock,WriteMode.Ram);
 		MoveTo(x,y); 
 		SetSize(); 
 	}
@@ -603,7 +603,7 @@ class Cannon : Chubo {
 		// LiveCannonCnt is a shared count of live projectiles, and no cannon fires while it is at
 		// the cap.
 		if (attackCounter <= 0 && EnemyParameter.LiveCannonCnt < EnemyParameter.LiveCannonMax) {
-			manager.CreateEnemy(138,x,y,HFace);	
+			manager.CreateEnemy(CharCode.CannonBall,x,y,HFace);	
 			attackCounter=manager.M(attackRate)+50; 
 		}
 		double px=player.X,
@@ -637,7 +637,7 @@ class Cannon : Chubo {
 		Z = 100;
 		Player player; 
 		switch(charCode) {
-		case 138: 
+		case CharCode.CannonBall: 
 			imgWalk=getImageID("img/cannonballR.gif"); 
 			imgDie =imgWalk; 
 			charSpriteWidth = 32; 
@@ -658,7 +658,7 @@ class Cannon : Chubo {
 				xAccel = -0.1; 
 			}
 			break;
-		case 140: 
+		case CharCode.Sakana: 
 			score=400; 
 			checkFloor = false; 
 			checkWall = false; 
@@ -677,7 +677,7 @@ class Cannon : Chubo {
 				xMove *= 1.2; 
 			}
 			break;
-		case 141: 
+		case CharCode.Tobiuo: 
 			score = 400; 
 			xMove = -6 - manager.M(400)*0.01; 
 			yMove = -21.5 - manager.M(800) * 0.01; 
@@ -689,7 +689,7 @@ class Cannon : Chubo {
 			imgWalk = getImageID("img/sakanaR.gif"); 
 			imgDie =imgWalk; 
 			break;
-		case 142: score = 400; 
+		case CharCode.Ika: score = 400; 
 			checkFloor = false; 
 			checkWall = false; 
 			checkStage = false; 
@@ -700,7 +700,7 @@ class Cannon : Chubo {
 			imgWalk2 = getImageID("img/ikaswim.gif"); 
 			imgDie =imgWalk; 
 			break;
-		case 4242: 
+		case CharCode.Tamago: 
 			screenDrop = true; 
 			checkFloor = true; 
 			checkStage = true; 
@@ -764,7 +764,7 @@ class Cannon : Chubo {
 		basicMove();
 		Player p = manager.GetPlayerObject(0);
 		switch(charCode) {
-		case 142: 
+		case CharCode.Ika: 
 			// The squid runs a 30-tick cycle. At tick 0 it lunges toward the player, at tick 10 it
 			// sinks, and from tick 16 it drifts down at 2.
 			int sc = innerTimer % 30; 
@@ -785,16 +785,16 @@ class Cannon : Chubo {
 			} 
 			keepInWater();
 			break;
-		case 140: 
-		case 141: 
+		case CharCode.Sakana: 
+		case CharCode.Tobiuo: 
 			keepInWater();
 			break; 
-		case 4242: 
-			// The egg hatches into code 135 on the first tick its vertical speed is zero, which is
+		case CharCode.Tamago: 
+			// The egg hatches into a Toge on the first tick its vertical speed is zero, which is
 			// taken as landing.
 			if ( yMove == 0 ) { 
 				HFace = ( x > p.X ) ? -1 : 1 ; 
-				manager.CreateEnemy(135 ,x ,y ,-1 ) ;
+				manager.CreateEnemy(CharCode.Toge ,x ,y ,-1 ) ;
 				Kill(KillMode.Drop); 
 			}
 			break; 
@@ -824,14 +824,14 @@ class Cannon : Chubo {
 		case KillMode.Upper: 
 		case KillMode.Fire: 
 		case KillMode.Kick: 
-			k1 = manager.CreateEffect(16385,x,y,0);
+			k1 = manager.CreateEffect(CharCode.DyingEffect,x,y,0);
 			k1.SetMaster(this); break; 
 		case KillMode.Press: 
-			k2 = manager.CreateEffect(16385,x,y,0);
+			k2 = manager.CreateEffect(CharCode.DyingEffect,x,y,0);
 			k2.SetMaster(this);
 			k2.XMove=0; 
 			k2.YMove=0; 
-			if (charCode == 138) k2.VFace=1;
+			if (charCode == CharCode.CannonBall) k2.VFace=1;
 			break; 
 		case KillMode.Drop: 
 			break; 
@@ -845,7 +845,7 @@ class Cannon : Chubo {
 		// The player cannot stomp anything while swimming. The squid and the leaping fish can be
 		// stomped whenever the player falls faster than 5 and the enemy falls slower than 10.
 		if (m is Player && ((Player)m).ActionMode == ActionMode.Swim) return false;
-		if ( charCode == 142  || charCode == 141)
+		if ( charCode == CharCode.Ika  || charCode == CharCode.Tobiuo)
 			if ( m.YMove > 5&& yMove < 10)
 				return true;
 		return base.stepCollision ( m ); 
