@@ -48,9 +48,9 @@ namespace Game.Tests
 			Assert.True(g.P.YMove < -25);
 			g.Pad.X = 0; g.Pad.ButtonA = 0; g.Pad.ButtonB = 0;
 			g.Frames(40);
-			g.P.GetItem(2);
+			g.P.GetItem(ItemCode.Kinoko);
 			g.Frames(31);
-			Assert.Equal(1, g.P.Mode);
+			Assert.Equal(PlayerMode.Super, g.P.Mode);
 			g.Pad.Y = 1;
 			g.Frame();
 			Assert.True(g.P.Sitdown);
@@ -97,7 +97,7 @@ namespace Game.Tests
 			Assert.Equal(3, s.GetXYBlockObject(13, 8));
 			// the mushroom slides off the blocks and runs into the player
 			Stand(g, 20);
-			Assert.True(g.Until(() => g.P.Mode == 1, 150));
+			Assert.True(g.Until(() => g.P.Mode == PlayerMode.Super, 150));
 			int score = g.P.Score;
 			Stand(g, 14);
 			Jump(g);
@@ -132,10 +132,10 @@ namespace Game.Tests
 				return g.Until(() => g.P.Animate, 20) && g.Until(() => !g.P.Animate, 40);
 			};
 			Assert.True(take(12288));
-			Assert.Equal(1, g.P.Mode);
+			Assert.Equal(PlayerMode.Super, g.P.Mode);
 			Assert.True(take(12289));
 			Assert.True(g.P.Fire);
-			MCharacter enemy = g.Env.CreateEnemy(128, g.P.X + 100, g.P.Y, 1);
+			MCharacter enemy = g.Env.CreateEnemy(CharCode.Chubo, g.P.X + 100, g.P.Y, 1);
 			int score = g.P.Score;
 			g.Pad.ButtonB = 1;
 			g.Frames(20);
@@ -145,10 +145,10 @@ namespace Game.Tests
 			Assert.True(take(12290));
 			Assert.True(g.P.Star);
 			int life = g.P.Life;
-			g.Env.CreateObject(12291, g.P.X, g.P.Y + 32, 0);
+			g.Env.CreateObject(CharCode.Iget, g.P.X, g.P.Y + 32, 0);
 			g.Frames(20);
 			Assert.Equal(life + 1, g.P.Life);
-			for (int i = g.P.Coin; i < 100; i++) g.P.GetItem(1);
+			for (int i = g.P.Coin; i < 100; i++) g.P.GetItem(ItemCode.Coin);
 			Assert.Equal(life + 2, g.P.Life);
 			Assert.Equal(0, g.P.Coin);
 		}
@@ -169,13 +169,13 @@ namespace Game.Tests
 			Play g = new Play();
 			g.Go(1);
 			g.Env.Enemies.Clear();
-			MCharacter walker = g.Env.CreateXYBlockEnemy(0x80, 8, 11, 1);
+			MCharacter walker = g.Env.CreateXYBlockEnemy(CharCode.Chubo, 8, 11, 1);
 			FallOn(g, walker);
 			Assert.True(g.Until(() => walker.Alive < 0, 20));
 			Assert.Equal(walker.Score, g.P.Score);
 
-			MCharacter shell = g.Env.CreateXYBlockEnemy(0x81, 8, 11, 1);
-			MCharacter target = g.Env.CreateXYBlockEnemy(0x80, 14, 11, 1);
+			MCharacter shell = g.Env.CreateXYBlockEnemy(CharCode.KameGR, 8, 11, 1);
+			MCharacter target = g.Env.CreateXYBlockEnemy(CharCode.Chubo, 14, 11, 1);
 			FallOn(g, shell);
 			Assert.True(g.Until(() => shell.XMove == 0, 20));
 			g.Frames(30);
@@ -186,18 +186,18 @@ namespace Game.Tests
 			Assert.Equal(11.5, shell.XMove);
 			Assert.True(g.Until(() => target.Alive < 0, 60));
 
-			g.P.GetItem(2);
+			g.P.GetItem(ItemCode.Kinoko);
 			g.Frames(31);
-			MCharacter biter = g.Env.CreateEnemy(128, g.P.X + 40, g.P.Y + 24, 1);
+			MCharacter biter = g.Env.CreateEnemy(CharCode.Chubo, g.P.X + 40, g.P.Y + 24, 1);
 			Assert.True(g.Until(() => g.Damages == 1, 40));
-			Assert.True(g.Until(() => g.P.Mode == 0 && g.P.Ghost, 30));
+			Assert.True(g.Until(() => g.P.Mode == PlayerMode.Normal && g.P.Ghost, 30));
 			Assert.True(g.Until(() => !g.P.Ghost, 91));
 			Assert.Equal(3, g.P.Life);
 
-			g.P.GetItem(4);
+			g.P.GetItem(ItemCode.Star);
 			g.Frames(2);
 			Assert.True(g.P.Star);
-			MCharacter victim = g.Env.CreateEnemy(128, g.P.X + 40, g.P.Y, 1);
+			MCharacter victim = g.Env.CreateEnemy(CharCode.Chubo, g.P.X + 40, g.P.Y, 1);
 			Assert.True(g.Until(() => victim.Alive < 0, 40));
 			Assert.Equal(1, g.Damages);
 		}
@@ -210,7 +210,7 @@ namespace Game.Tests
 			g.Env.Enemies.Clear();
 			// a lift moving right carries the player standing on it
 			Stand(g, 4);
-			g.Env.CreateObject(227, g.P.X - 30, 288, 0);
+			g.Env.CreateObject(CharCode.LiftRight, g.P.X - 30, 288, 0);
 			g.P.Y = 250;
 			Assert.True(g.Until(() => g.P.YMove == 0 && g.P.Y < 288, 20));
 			double x = g.P.X;
@@ -227,7 +227,7 @@ namespace Game.Tests
 			g.Env.Enemies.Clear();
 			// a scrolling background object keeps its place while the view stands still
 			Stand(g, 40);
-			BackgroundObject princess = (BackgroundObject)g.Env.CreateObject(204, g.P.X + 64, g.P.Y, 0);
+			BackgroundObject princess = (BackgroundObject)g.Env.CreateObject(CharCode.Princess, g.P.X + 64, g.P.Y, 0);
 			princess.Scroll = true;
 			g.Frame();
 			double px = princess.X;
@@ -237,7 +237,7 @@ namespace Game.Tests
 			// a cannon fires at the player
 			EnemyParameter.LiveCannonCnt = 0;
 			Stand(g, 2);
-			g.Env.CreateXYBlockEnemy(0x8b, 10, 11, 1);
+			g.Env.CreateXYBlockEnemy(CharCode.Cannon, 10, 11, 1);
 			Assert.True(g.Until(() => EnemyParameter.LiveCannonCnt > 0, 400));
 
 			// enemies called in from the edges of the screen, up to the stage's limit
@@ -383,7 +383,7 @@ namespace Game.Tests
 			Assert.True(g.Until(() => g.Env.Mode == EnvManager.Title, 100));
 			g.Frame();
 			Assert.True(g.Until(() => g.Env.Mode == EnvManager.Gaming, 200, () => g.Pad.ButtonA = 1));
-			MCharacter m = g.Env.CreateEnemy(128, 300, 300, 1);
+			MCharacter m = g.Env.CreateEnemy(CharCode.Chubo, 300, 300, 1);
 			Assert.Equal(131, m.Code);
 			Assert.Equal(-4, m.XMove);
 		}

@@ -29,7 +29,7 @@ namespace Game.Tests
 		{
 			Play g = new Play();
 			g.NewGame();
-			MCharacter m = g.Env.CreateEffect(16389, 160, 256, 1);
+			MCharacter m = g.Env.CreateEffect(CharCode.BrokenEffect, 160, 256, 1);
 			Sprite[] pieces = (Sprite[])Play.Field(m, "blk");
 			double x0 = pieces[0].X, y0 = pieces[0].Y, x3 = pieces[3].X;
 			g.Frames(3);
@@ -41,7 +41,7 @@ namespace Game.Tests
 		{
 			Play g = new Play();
 			g.NewGame();
-			g.Env.CreateXYBlockEnemy(0xc0, 4, 10, 1);
+			g.Env.CreateXYBlockEnemy(CharCode.FirebarR, 4, 10, 1);
 			Assert.True(g.Until(() => g.Damages > 0, 200));
 		}
 
@@ -50,7 +50,7 @@ namespace Game.Tests
 		{
 			Play g = new Play();
 			g.NewGame();
-			MCharacter boss = g.Env.CreateXYBlockEnemy(0xb0, 10, 10, 1);
+			MCharacter boss = g.Env.CreateXYBlockEnemy(CharCode.Kamezo, 10, 10, 1);
 			Assert.True(g.Until(() => Play.Field(boss, "lastBreath") != null, 200));
 			((MCharacter)Play.Field(boss, "lastBreath")).Kill();
 			double x = boss.X;
@@ -63,7 +63,7 @@ namespace Game.Tests
 		{
 			Play g = new Play();
 			g.NewGame();
-			MCharacter shell = g.Env.CreateXYBlockEnemy(0x81, 6, 11, 1);
+			MCharacter shell = g.Env.CreateXYBlockEnemy(CharCode.KameGR, 6, 11, 1);
 			g.Frames(3);
 			Assert.True(shell.XMove < 0);
 			g.P.X = shell.X;
@@ -81,7 +81,7 @@ namespace Game.Tests
 			Play g = new Play();
 			g.NewGame();
 			g.Frames(10);
-			g.Env.CreateObject(20485, g.P.X, g.P.Y, 0);
+			g.Env.CreateObject(CharCode.TsutaUp, g.P.X, g.P.Y, 0);
 			g.Pad.Y = -1;
 			g.Frame();
 			Assert.True(g.P.Animate);
@@ -110,7 +110,7 @@ namespace Game.Tests
 		{
 			Play g = new Play();
 			g.NewGame();
-			MCharacter shell = g.Env.CreateXYBlockEnemy(0x81, 6, 11, 1);
+			MCharacter shell = g.Env.CreateXYBlockEnemy(CharCode.KameGR, 6, 11, 1);
 			shell.SetMaster(g.P);
 			for (int i = 0; i < GameConfig.BonusTable.Length; i++)
 			{
@@ -119,7 +119,7 @@ namespace Game.Tests
 				Assert.Equal(score + GameConfig.BonusTable[i], g.P.Score);
 			}
 			int life = g.P.Life;
-			Assert.Equal(999999, shell.GetKickBonus());
+			Assert.Equal(ItemCode.IgetNum, shell.GetKickBonus());
 			Assert.Equal(life + 1, g.P.Life);
 		}
 
@@ -137,7 +137,7 @@ namespace Game.Tests
 		{
 			Play g = new Play();
 			g.NewGame();
-			foreach (int code in new int[] { 0x80, 0x84 })
+			foreach (int code in new int[] { CharCode.Chubo, CharCode.Pata })
 			{
 				MCharacter m = g.Env.CreateXYBlockEnemy(code, 8, 9, 1);
 				g.P.X = m.X;

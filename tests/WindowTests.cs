@@ -82,13 +82,13 @@ namespace Game.Tests
 				Assert.Equal(life + 1, w.P.Life);
 				w.Up(Keys.I);
 				w.Tick(40);
-				Assert.Equal(1, w.P.Mode);
+				Assert.Equal(PlayerMode.Super, w.P.Mode);
 				w.Up(Keys.Delete);
 				w.Tick(30);
-				Assert.Equal(0, w.P.Mode);
+				Assert.Equal(PlayerMode.Normal, w.P.Mode);
 				w.Tick(100);
 				w.Up(Keys.L);
-				Assert.Equal(0x7f, w.Env.GetXYPointObject(w.P.X, w.P.Y));
+				Assert.Equal(Blocks.Goal, w.Env.GetXYPointObject(w.P.X, w.P.Y));
 				w.Tick();
 				Assert.Equal(1, w.Env.GetWorldNumber());
 				w.Up(Keys.O);
