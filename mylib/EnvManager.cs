@@ -957,7 +957,7 @@ namespace mylib {
 			pause = b;
 
 			if (pause) {
-				MCharacter m = this.CenterMessage ("P A U S E", virtualHeight * 0.5, stageZPosition, gameFont);
+				MCharacter m = this.CenterMessage ("P A U S E", virtualHeight * 0.5, 100, gameFont);
 				m.Sprite.Color = Color.Red;
 				m.Z = 1000;
 				m.XMove = M(20) -10;

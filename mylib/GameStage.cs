@@ -6,9 +6,6 @@ namespace mylib
 	using Microsoft.DirectX;
 	using Microsoft.DirectX.Direct3D;
 	
-	/// <summary> 
-	/// GameStage.cs object1 class<br> 
-	/// </summary>
 
 
 	public class GameStage
@@ -20,8 +17,7 @@ namespace mylib
 		public const int Xmax = 300;
 		public const int Ymax = 300;
 		/// <summary>
-		/// Bit masks for the target layer: 1 selects vram, 16 selects ram, 17 both. WriteRam is
-		/// also reused as the radix 16 for hex parsing.
+		/// Bit masks for the target layer: 1 selects vram, 16 selects ram, 17 both.
 		/// </summary>
 		public const int WriteVram = 1;
 		public const int WriteRam = 16;
@@ -555,7 +551,7 @@ namespace mylib
 				// character makes substring fail, and that block becomes "00".
 				for (col = 0; col < s.Length; col = col + 2)
 				{
-					ram[col / 2][row] = pInt(substring(s, col, col + 2), WriteRam);
+					ram[col / 2][row] = pInt(substring(s, col, col + 2), 16);
 					vram[col / 2][row] = ram[col / 2][row];
 				}
 				
@@ -1145,7 +1141,7 @@ namespace mylib
 				warpSrc[j] = param(mp, "warpTo" + j, "");
 				// A hex-suffixed key such as warpTo0Xa takes priority over the decimal one,
 				// warpTo10.
-				warpSrc[j] = param(mp, "warpTo0X" + System.Convert.ToString(j, WriteRam), warpSrc[j]);
+				warpSrc[j] = param(mp, "warpTo0X" + System.Convert.ToString(j, 16), warpSrc[j]);
 			}
 			
 			stageMode = param(mp, "stageMode", mylib.StageMode.Normal);
@@ -1188,7 +1184,7 @@ namespace mylib
 			{
 				// bgColor is given as RRGGBB hex, for example ff8000 for orange. A pair that is not
 				// hex is logged and reads as 0.
-				bgColor = System.Drawing.Color.FromArgb(pInt(substring(rs, 0, 2), WriteRam), pInt(substring(rs, 2, 4), WriteRam), pInt(substring(rs, 4, 6), WriteRam));
+				bgColor = System.Drawing.Color.FromArgb(pInt(substring(rs, 0, 2), 16), pInt(substring(rs, 2, 4), 16), pInt(substring(rs, 4, 6), 16));
 			}
 			else
 			{
@@ -1200,7 +1196,7 @@ namespace mylib
 			for (j = 0; j < (16 * 16); j++)
 			{
 				rs = param(mp, "Block" + j, "");
-				rs = param(mp, "Block0x" + System.Convert.ToString(j, WriteRam), rs);
+				rs = param(mp, "Block0x" + System.Convert.ToString(j, 16), rs);
 				if (!rs.Equals(""))
 				{
 					blocks.SetBlock(j, rs);

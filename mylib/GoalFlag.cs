@@ -1,9 +1,6 @@
 using System;
 namespace mylib
 {
-	/// <summary> 
-	/// GoalFlag.cs object1 class<br> 
-	/// </summary>
 	
 	
 	internal class GoalFlag:MCharacter

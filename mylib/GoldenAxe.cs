@@ -1,9 +1,6 @@
 using System;
 namespace mylib
 {
-	/// <summary> 
-	/// GoldenAxe.cs object1 class<br> 
-	/// </summary>
 	internal class GoldenAxe:MCharacter
 	{
 		private double xm;
