@@ -927,7 +927,7 @@ namespace mylib {
 			// and so on; for example, stage 6 gives world 2, area 2.
 			int n = currentStage - 1;
 			if (n < 0) return 0;
-			return (int)Math.Floor((double)(n / 4))+1;
+			return n / 4 + 1;
 		}
 
 		public int GetAreaNumber() {

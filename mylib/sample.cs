@@ -665,7 +665,7 @@ class Cannon : Chubo {
 			checkStage = false; 
 			xMove = -2; 
 			// The vertical speed is a random value in the range -1.25 to just under +1.25.
-			yMove = (double)(manager.M(1000)*0.01-5)/4; 
+			yMove = (manager.M(1000)*0.01-5)/4; 
 			xAccel = 0; 
 			yAccel = 0; 
 			hasGroupCollision = false; 
