@@ -261,7 +261,7 @@ namespace mylib
 
 
 
-	public partial class AnimatedTexture
+	public class AnimatedTexture
 	{
 		Bitmap srcBitmap;
 
